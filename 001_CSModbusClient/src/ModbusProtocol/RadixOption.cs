@@ -1,0 +1,9 @@
+namespace GalroRa.Modbus
+{
+    public enum RadixOption
+    {
+        Decimal,
+        Hex,
+        Binary
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace GalroRa.ElsaviaComDevice.Exceptions
+{
+    internal class ElsaviaComCommThreadCanceledException : Exception
+    {
+        public ElsaviaComCommThreadCanceledException() { }
+    }
+}

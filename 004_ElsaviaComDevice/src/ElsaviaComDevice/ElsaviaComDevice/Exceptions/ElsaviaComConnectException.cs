@@ -1,0 +1,9 @@
+using System;
+
+namespace GalroRa.ElsaviaComDevice.Exceptions
+{
+    public class ElsaviaComConnectException : Exception
+    {
+        public ElsaviaComConnectException() : base()  { }
+    }
+}

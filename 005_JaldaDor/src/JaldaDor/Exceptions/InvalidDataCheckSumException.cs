@@ -1,0 +1,9 @@
+using System;
+
+namespace JaldaDor.Exceptions
+{
+    public class OperationCanceledByUserException : Exception
+    {
+        public OperationCanceledByUserException() { }
+    }
+}

@@ -1,0 +1,9 @@
+namespace JaldaDor
+{
+    public enum SetRtuOptions
+    {
+        UseDefaultRtu,
+        SetCurrentRtu,
+        SetNewRtu
+    }
+}

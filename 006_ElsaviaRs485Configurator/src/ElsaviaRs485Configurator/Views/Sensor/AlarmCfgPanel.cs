@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using ElsaviaRs485Configurator.Models;
+
+namespace ElsaviaRs485Configurator.Views
+{
+    interface IAlarmCfgPanel
+    {
+        void Initialize(SensorConfig cfg);
+        void UpdateControls(SensorConfig cfg);
+        SensorConfig UpdateSensorConfig(SensorConfig cfg);
+        (bool isValid, List<string> messages) IsDataValid();
+    }
+}
