@@ -1,4 +1,3 @@
-using Ica.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;

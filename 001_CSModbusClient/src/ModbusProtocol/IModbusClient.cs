@@ -83,6 +83,8 @@ namespace GalroRa.Modbus
         ByteSwap,
         WordSwap,
         ByteWordSwap,
+        ABCD = ByteWordSwap,
+        CdabSwapped = ByteSwap,
     }
     public enum DoubleValueFormat
     {
