@@ -7,7 +7,7 @@ namespace GalroRa.ElsaviaComDevice.Events
         public string Message { get; set; }
         public Exception Exception { get; set; }
 
-        public SendMessageEventArgs(string Message, Exception Exception)
+        public SendMessageEventArgs(string Message, Exception Exception = null)
         {
             this.Message = Message;
             this.Exception = Exception;
