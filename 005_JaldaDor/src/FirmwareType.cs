@@ -25,6 +25,11 @@ namespace JaldaDor
         ElsaviaRs485SecondaryBootloader,
         ElsaviaRs485Firmware,
 
-        TriVibeFirmware
+        TriVibeFirmware,
+
+        // Names the configurator uses: the secondary bootloader is written while the primary loader (id 1) runs,
+        // the sensor firmware while the secondary loader (id 2) runs.
+        BOOTLOADER = ElsaviaDbSecondaryBootloader,
+        FIRMWARE = ElsaviaRs485Firmware
     }
 }

@@ -1037,7 +1037,9 @@ namespace GalroRa.ElsaviaComDevice
             Disconnect();
         }
 
-        async void DoComm(object sender, DoWorkEventArgs e)
+        void DoComm(object sender, DoWorkEventArgs e) => DoCommAsync(sender, e).Wait();
+
+        async Task DoCommAsync(object sender, DoWorkEventArgs e)
         {
             BackgroundWorker Worker = sender as BackgroundWorker;
             List<Axis> AxisInWave = new List<Axis>();

@@ -12,6 +12,7 @@ namespace JaldaDor
         public static readonly int SystemControlRunSetArp = 55555;
         public static readonly int SystemControlUnblockLoader = 65000; // 0xFDE8
         public static readonly int SystemStatusAddress = 40003;     // 3
+        public static readonly int SystemStatusIdle = 0;
         public static readonly int SystemStatusDone = 1;
         public static readonly int SystemStatusInProgress = 2;
         public static readonly int SystemStatusError = 3;
@@ -177,6 +178,7 @@ namespace JaldaDor
         public static readonly int MODBUS_CURRENT_LOOP_ENABLE_BIT = 0;
         public static readonly int MODBUS_CURRENT_LOOP_ENABLE  = 1;
         public static readonly int MODBUS_CURRENT_LOOP_DISABLE = 0;
+        public static readonly int Level20mAAddress = 40051;          // float (ABCD) 40051-40052: 20mA full scale; the address is not known from the repo, first free pair after 40050
 
         public static readonly int Axis1AccelerationLowBit = 0;
         public static readonly int Axis2AccelerationLowBit = 1;

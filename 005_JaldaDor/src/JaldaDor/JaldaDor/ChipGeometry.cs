@@ -2,7 +2,7 @@ using System;
 
 namespace JaldaDor
 {
-    class ChipGeometry
+    public class ChipGeometry
     {
         public const Int32 GEOMETRY_STRUCTURE_SIZE = 64;
         public const Int32 GEOMETRY_RESERVED_LOCATIONS = 7;

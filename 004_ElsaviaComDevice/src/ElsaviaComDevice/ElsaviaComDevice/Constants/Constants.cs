@@ -140,6 +140,7 @@ namespace GalroRa.ElsaviaComDevice.Constants
         public static readonly int TriVibeSensor = 3;
         public static readonly int TwinProxSensor = 14;
         public static readonly int AirVibeSensor = 42;
+        public static readonly int Unknown = 0; // no firmware id read (003's client)
 
     }
 }

@@ -71,7 +71,8 @@ namespace GalroRa.ElsaviaComDevice.Constants
     public enum OperationMode
     {
         Real = 0,
-        Simulator = 1
+        Simulator = 1,
+        Event = 2 // data of a recorded event (named by 003's client)
     }
 
     /// <summary>

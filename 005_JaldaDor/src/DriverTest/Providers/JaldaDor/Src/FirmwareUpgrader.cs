@@ -401,6 +401,8 @@ namespace JaldaDor
             try
             {
                 _ModbusClient = CreateMBClient(_SerialPort, CommSettings, UpgradeMessage);
+                _ModbusClient.Rtu = (byte)rtu;
+                _ModbusClient.Connect();
             }
             catch (Exception ex)
             {
