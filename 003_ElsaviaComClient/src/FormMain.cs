@@ -17,6 +17,7 @@ using GalroRa.ElsaviaComClient.Configuration;
 using System.Linq;
 using GalroRa.ElsaviaComDevice.Constants;
 using System.Windows.Forms.DataVisualization.Charting;
+using Axis = GalroRa.ElsaviaComDevice.Constants.Axis;
 
 namespace GalroRa.ElsaviaComClient.Forms
 {
@@ -320,7 +321,7 @@ namespace GalroRa.ElsaviaComClient.Forms
         }
         private void AirVibeSamples_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (_ctrlSamples.SelectedItem == null)
+            if (_ctrlSamples.SelectedItem == null || _DeviceType != FirmwareId.AirVibeSensor) // the samples choice is AirVibe's only
                 return;
             int num = int.Parse(_ctrlSamples.SelectedItem.ToString());
             double fosc = 14_285.0;
@@ -344,19 +345,19 @@ namespace GalroRa.ElsaviaComClient.Forms
 
             if (selSenText == "Sen. #1")
             {
-                if (_ctrlAxis.SelectedIndex == 0) return Axis.Sen1X;
-                else if (_ctrlAxis.SelectedIndex == 1) return Axis.Sen1_FullScale;
-                else if (_ctrlAxis.SelectedIndex == 2) return Axis.Sen1_OnlyZ;
-                else return Axis.Sen1_XYZ;
+                if (_ctrlAxis.SelectedIndex == 0) return Axis.A1S1;
+                else if (_ctrlAxis.SelectedIndex == 1) return Axis.A2S1;
+                else if (_ctrlAxis.SelectedIndex == 2) return Axis.A3S1;
+                else return Axis.A123_S1;
             }
             else if (selSenText == "Sen. #2")
             {
-                if (_ctrlAxis.SelectedIndex == 0) return Axis.Sen2X;
-                else if (_ctrlAxis.SelectedIndex == 1) return Axis.Sen2Y;
-                else if (_ctrlAxis.SelectedIndex == 2) return Axis.Sen2Z;
-                else return Axis.Sen2_XYZ;
+                if (_ctrlAxis.SelectedIndex == 0) return Axis.A1S2;
+                else if (_ctrlAxis.SelectedIndex == 1) return Axis.A2S2;
+                else if (_ctrlAxis.SelectedIndex == 2) return Axis.A3S2;
+                else return Axis.A123_S2;
             }
-            return Axis.Sen2_XYZ;
+            return Axis.A123_S2;
         }
 
         public string GetAxisText(Axis a)
@@ -364,16 +365,16 @@ namespace GalroRa.ElsaviaComClient.Forms
             string aText = "";
             switch (a)
             {
-                case Axis.Sen1_OnlyZ:
-                case Axis.Sen1_FullScale:
-                case Axis.Sen1X:
-                case Axis.Sen1_XYZ:
+                case Axis.A3S1:
+                case Axis.A2S1:
+                case Axis.A1S1:
+                case Axis.A123_S1:
                     aText = "Sen. #1";
                     break;
-                case Axis.Sen2Z:
-                case Axis.Sen2Y:
-                case Axis.Sen2X:
-                case Axis.Sen2_XYZ:
+                case Axis.A3S2:
+                case Axis.A2S2:
+                case Axis.A1S2:
+                case Axis.A123_S2:
                     aText = "Sen. #2";
                     break;
             }
@@ -484,11 +485,11 @@ namespace GalroRa.ElsaviaComClient.Forms
 
         private string GetSensorModeName(SensorModes mode)
         {
-            if (mode == SensorModes.Collect)
+            if (mode == SensorModes.COLLECT)
                 return "COLLECT";
-            else if (mode == SensorModes.Impact)
+            else if (mode == SensorModes.IMPACT)
                 return "IMPACT";
-            else if (mode == SensorModes.Detonation)
+            else if (mode == SensorModes.DETONATION)
                 return "DETONATION";
             return "UNKNOWN";
         }
@@ -498,34 +499,34 @@ namespace GalroRa.ElsaviaComClient.Forms
             string result = "";
             switch (st)
             {
-                case SensorTypes.Undefined:
+                case SensorTypes.ST_UNDEFINED:
                     result = "Undefined";
                     break;
-                case SensorTypes.Sen2G4G:
+                case SensorTypes.ST_2G4G:
                     result = "2G4G";
                     break;
-                case SensorTypes.Sen2G2G:
+                case SensorTypes.ST_2G2G:
                     result = "2G2G";
                     break;
-                case SensorTypes.Sen4G2G:
+                case SensorTypes.ST_4G2G:
                     result = "4G2G";
                     break;
-                case SensorTypes.Sen2G25G:
+                case SensorTypes.ST_2G832M:
                     result = "2G25G";
                     break;
-                case SensorTypes.Sen4G25G:
+                case SensorTypes.ST_4G832M:
                     result = "4G25G";
                     break;
-                case SensorTypes.Sen25G2G:
+                case SensorTypes.ST_832M2G:
                     result = "25G2G";
                     break;
-                case SensorTypes.Sen25G4G:
+                case SensorTypes.ST_832M4G:
                     result = "25G4G";
                     break;
-                case SensorTypes.Sen4G10G:
+                case SensorTypes.ST_4G10G:
                     result = "4G10G";
                     break;
-                case SensorTypes.Sen100G10G:
+                case SensorTypes.ST_100G10G:
                     result = "100G10G";
                     break;
 

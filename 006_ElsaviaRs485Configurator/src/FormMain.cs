@@ -1501,6 +1501,7 @@ namespace ElsaviaRs485Client
                 client.Disconnect();
 
                 Program.Cfg.ConnSettings.RtuNumber = newRtu;
+                _ctrlElsaviaRS485_CurRtu.Value = newRtu;    // else leaving the Communication tab puts the old RTU back
                 MessageBox.Show( "Sensor RTU updated", this.Title, 
                     System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
                 return;
@@ -2286,6 +2287,7 @@ namespace ElsaviaRs485Client
             Program.Cfg.ConnSettings.TcpPort = int.Parse(this._ctrlTcpPort.Text);
             Program.Cfg.ConnSettings.ConnectionTimeout = int.Parse(this._ctrlConnTimeout.Text);
             Program.Cfg.ConnSettings.ReadTimeout = int.Parse(this._ctrlReadTimeout.Text);
+            Program.Cfg.AddIPAddressToList(this._ctrlIPAddress.Text);
 
             Program.Cfg.SaveConfig();
         }
@@ -2293,6 +2295,7 @@ namespace ElsaviaRs485Client
         private void _btnIPAddrMenu_Click( object sender, EventArgs e)
         {
             _ctrlContextMenuStoredDevices.Items.Clear();
+            this.StoredDeviceAddresses = Program.Cfg.StoredDeviceAddresses;
 
             if (this.StoredDeviceAddresses == null || this.StoredDeviceAddresses.Count <= 0)
             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
+using GalroRa.ElsaviaComClient.Forms;
 using GalroRa.ElsaviaComClient.Helpers;
 using Xunit;
 
@@ -135,6 +136,27 @@ namespace ElsaviaCom.Tests.Client
         }
 
         [Fact]
+        public void FftSettingsDialogSetsFmaxAndFresPolled()
+        {
+            ClientStand.RunSta(() =>
+            {
+                using (var c = new ClientStand())
+                {
+                    c.Connect();
+                    ClientStand.Answer(() => c.Get<Button>("_btnFFTSettings").PerformClick(), ClientStand.On<FormFFtsettings>(f =>
+                    {
+                        ClientStand.Find<ComboBox>(f, "_ctrlFmax").SelectedItem = "200";
+                        ClientStand.Find<ComboBox>(f, "_ctrlFres").SelectedItem = "0.5";
+                        ClientStand.Click(f, "_btnOK");
+                    }));
+                    Assert.Equal("200", c.Get<ComboBox>("_ctrlFmax").SelectedItem);
+                    Assert.Equal("0.5", c.Get<ComboBox>("_ctrlFres").SelectedItem);
+                    Assert.True(ClientStand.WaitFor(() => (c.Sensor.App[36] << 16 | c.Sensor.App[37]) == 1024 && c.Sensor.App[35] == 2000, 15000));
+                }
+            });
+        }
+
+        [Fact]
         public void SensorAxisFmaxFresAndAverageChangeWhatIsPolled()
         {
             ClientStand.RunSta(() =>
@@ -147,11 +169,12 @@ namespace ElsaviaCom.Tests.Client
 
                     c.Get<ComboBox>("_ctrlSensor").SelectedItem = "Sen. #1";
                     c.Get<ComboBox>("_ctrlAxis").SelectedIndex = 1;                          // axis 2 only
-                    Assert.True(ClientStand.WaitFor(() => c.Sensor.App[32] == 7, 15000));   // 40033 = A2S1
+                    Assert.True(ClientStand.WaitFor(() => c.Sensor.App[32] == 7, 15000), "40033 = " + c.Sensor.App[32]);   // 40033 = A2S1
 
                     c.Get<ComboBox>("_ctrlFmax").SelectedItem = "1000";
                     c.Get<ComboBox>("_ctrlFres").SelectedItem = "0.625";
-                    Assert.True(ClientStand.WaitFor(() => (c.Sensor.App[36] << 16 | c.Sensor.App[37]) == 4096 && c.Sensor.App[35] == 1600, 15000));
+                    Assert.True(ClientStand.WaitFor(() => (c.Sensor.App[36] << 16 | c.Sensor.App[37]) == 4096 && c.Sensor.App[35] == 1600, 15000),
+                        $"40036-38 = {c.Sensor.App[35]} {c.Sensor.App[36]} {c.Sensor.App[37]}");
 
                     c.Get<TextBox>("_ctrlAvgNumber").Text = "4";
                     c.Call("AvgNumber_OnLeave", null, EventArgs.Empty);

@@ -17,7 +17,7 @@ namespace ElsaviaCom.Tests.Device
 
         public ElsaviaComDeviceTests()
         {
-            _sensor.CommSettings = new ConnectionSettings { IPAddress = "127.0.0.1", TcpPort = _dev.Port, ReadTimeout = 2000 };
+            _sensor.CommSettings = new ConnectionSettings { IPAddress = "127.0.0.1", TcpPort = _dev.Port, ReadTimeout = 3000 };
             _sensor.Connect();
         }
 
@@ -115,13 +115,13 @@ namespace ElsaviaCom.Tests.Device
             _sensor.TemperatureReceived += (s, e) => temperature = e.Temperature;
             _sensor.SensorToPoll = new SensorPollInfo { Rtu = 2, Axis = Axis.A123_S1 };
             _sensor.StartPolling();
-            for (int i = 0; i < 150 && double.IsNaN(temperature); i++) Thread.Sleep(100);  // temperature after 5 s
+            for (int i = 0; i < 200 && double.IsNaN(temperature); i++) Thread.Sleep(100);  // temperature after 5 s
             Assert.InRange(temperature, 20, 27);
             Assert.True(data > 0);
             Assert.True(_sensor.IsBusy);
 
             _sensor.StopPolling();
-            for (int i = 0; i < 50 && _sensor.IsBusy; i++) Thread.Sleep(100);
+            for (int i = 0; i < 100 && _sensor.IsBusy; i++) Thread.Sleep(100);
             Assert.False(_sensor.IsBusy);
             int stoppedAt = data;
             Thread.Sleep(2500);

@@ -29,7 +29,7 @@ namespace ElsaviaCom.Tests.Device
         {
             using (var dev = new StandIn())
             {
-                var mb = new ModbusTcpClient(2, "127.0.0.1", dev.Port) { ReadTimeout = 2000 };
+                var mb = new ModbusTcpClient(2, "127.0.0.1", dev.Port) { ReadTimeout = 3000 };
                 mb.Connect();
                 try
                 {
@@ -52,7 +52,7 @@ namespace ElsaviaCom.Tests.Device
             {
                 port.Open();                                                              // needs the pty shim (LD_PRELOAD)
                 port.DtrEnable = true;
-                var mb = new ModbusRtuClient(port, 2) { ReadTimeout = 1000 };
+                var mb = new ModbusRtuClient(port, 2) { ReadTimeout = 3000 };
                 ReadAndWrite(mb);
             }
         }

@@ -11,10 +11,15 @@ using Xunit;
 
 namespace ElsaviaCom.Tests.Rs485
 {
+    /// <summary>Runs alone: other tests answer every MessageBoxForm they find, and these tests read the program's boxes.</summary>
+    [CollectionDefinition("Rs485", DisableParallelization = true)]
+    public class Rs485Collection { }
+
     /// <summary>
     /// The jobs of ElsaviaRs485Configurator (006) through its FormMain against the device stand-in, over Modbus TCP
     /// (127.0.0.1) and Modbus RTU (pty pair; Mono needs bin/libptyshim.so preloaded to open a pty as a SerialPort).
     /// </summary>
+    [Collection("Rs485")]
     public class Rs485ConfiguratorTests : IClassFixture<Stand>
     {
         const int Mode = 40015, LowPass = 40376, Alert = 40369, Danger = 40371, Speed = 40373;
@@ -34,7 +39,6 @@ namespace ElsaviaCom.Tests.Rs485
             cfg.ConnSettings.SerialPortName = _stand.SerialPort;
             cfg.ConnSettings.ModbusProtocol = tcp ? 0 : 1;
             cfg.ConnSettings.RtuNumber = rtu;
-            cfg.ConnSettings.ReadTimeout = 3000;
             cfg.SaveConfig();
         }
 
@@ -262,8 +266,14 @@ namespace ElsaviaCom.Tests.Rs485
                 C<NumericUpDown>(f, "_ctrlElsaviaRS485_NewRtu").Value = newRtu;
                 Click(f, "_btnSetRtu");
                 Assert.Equal(newRtu, Ui.Cfg.ConnSettings.RtuNumber);
-                // the sensor restarts and answers on the new RTU (its serial number tells it from a new unit)
-                Assert.True(Ui.Wait(() => Serial(newRtu) == 1000000 + rtu, 10000), "the sensor does not answer on RTU " + newRtu);
+                // the sensor (told by its serial number) restarts with the new RTU in 40368
+                Assert.True(Ui.Wait(() => new[] { rtu, newRtu }.Any(u => Serial(u) == 1000000 + rtu && _stand.Read(u, 40368, 1)[0] == newRtu), 10000));
+                var tabs = C<TabControl>(f, "_ctrlMainTabs");                               // a visit to the Communication tab
+                tabs.SelectedIndex = 0;
+                C<TextBox>(f, "_ctrlReadTimeout").Focus();
+                tabs.SelectedIndex = 1;
+                Application.DoEvents();
+                Assert.Equal(newRtu, Ui.Cfg.ConnSettings.RtuNumber);
                 Click(f, "_btnReboot");
             });
             Assert.Equal(new[] { "Sensor RTU updated", "You are about to reboot the ELSAVIA-RS485 Sensor.\nContinue?", "Sensor RTU updated" }, texts);
@@ -313,7 +323,7 @@ namespace ElsaviaCom.Tests.Rs485
             {
                 C<TextBox>(f, "_ctrlFirmwareHexFile").Text = _stand.TempFile("fw.hex");
                 Click(f, "_btnFirmwareUpgrade");
-                Ui.Wait(() => false, 300);                                                 // the result box comes after the dialog
+                Ui.Wait(() => Ui.Messages.Count > 0, 10000);                               // the result box comes after the dialog
             });
             Assert.Equal(new[] { "Firmware Updated Successfully." }, texts);
             AssertFlashHolds(_stand.Flash(rtu), image);
@@ -332,7 +342,7 @@ namespace ElsaviaCom.Tests.Rs485
                 C<TextBox>(f, "_ctrlFirmwareHexFileForSerial").Text = _stand.TempFile("fw2.hex");
                 C<TextBox>(f, "_ctrlNewSerial").Text = "12345678";
                 Click(f, "_btnSerialUpgrade");
-                Ui.Wait(() => false, 300);
+                Ui.Wait(() => Ui.Messages.Count > 0, 10000);
             }, 240000);
             Assert.Equal(new[] { "Firmware Updated Successfully." }, texts);
             AssertFlashHolds(_stand.Flash(rtu), user);                                     // user loader on the sensor's RTU

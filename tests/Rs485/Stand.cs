@@ -113,6 +113,7 @@ namespace ElsaviaCom.Tests.Rs485
         {
             foreach (var p in new[] { _device, _socat })
                 try { if (!p.HasExited) { p.Kill(); p.WaitForExit(5000); } } catch (Exception) { }
+            try { File.Delete(SerialPort); } catch (Exception) { }                    // socat leaves its links when killed
             try
             {
                 if (_savedConfig != null) File.WriteAllBytes(ConfigFile, _savedConfig);

@@ -21,9 +21,12 @@ namespace ElsaviaCom.Tests.Rs485
         /// <summary>Other modal forms (FormAdminPassword, FormUpdateFirmware) are handed to this callback.</summary>
         public static Action<Form> OnDialog;
 
+        /// <summary>The texts of the message boxes of the current run.</summary>
+        public static List<string> Messages = new List<string>();
+
         public static List<string> Run(Action<FormMain> act, int timeoutMs = 120000)
         {
-            var texts = new List<string>();
+            var texts = Messages = new List<string>();
             Exception error = null;
             var thread = new Thread(() =>
             {
@@ -51,6 +54,7 @@ namespace ElsaviaCom.Tests.Rs485
                 }
             });
             thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;                               // a stuck form must not keep the test host alive
             thread.Start();
             if (!thread.Join(timeoutMs))
                 throw new TimeoutException("FormMain did not finish; messages: " + string.Join(" | ", texts));
@@ -75,6 +79,8 @@ namespace ElsaviaCom.Tests.Rs485
                     var button = f.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "Yes" || b.Text == "OK");
                     button?.PerformClick();
                 }
+                else if (f.GetType().Name == "FormUpdateFirmware" && texts.Any(t => t.Contains("Failed")))
+                    Get<Button>(f, "_btnCancel").PerformClick();      // after a failed upgrade a user closes the dialog
                 else
                     OnDialog?.Invoke(f);
             }

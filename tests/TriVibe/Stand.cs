@@ -44,7 +44,7 @@ namespace TriVibeTests
         public string Run(string job, int timeoutMs = 90000)
         {
             string env = "LD_PRELOAD=" + Root + "/bin/libptyshim.so";
-            string dll = typeof(Stand).Assembly.Location;
+            string dll = new Uri(typeof(Stand).Assembly.CodeBase).LocalPath;       // not the shadow copy
             var p = Start("mono", $"{Launcher()} \"{dll}\" TriVibeTests.TriVibeScripts Run {job} {Port} {Tcp} {Dir}", env);
             var err = p.StandardError.ReadToEndAsync();
             var output = p.StandardOutput.ReadToEndAsync();
@@ -78,6 +78,9 @@ static class Launcher {
   }
 }");
                 if (res.Errors.HasErrors) throw new Exception("launcher: " + string.Join("\n", res.Errors.Cast<CompilerError>()));
+                EventHandler remove = (s, e) => { try { File.Delete(exe); } catch (Exception) { } };
+                AppDomain.CurrentDomain.DomainUnload += remove;
+                AppDomain.CurrentDomain.ProcessExit += remove;
                 return _Launcher = exe;
             }
         }

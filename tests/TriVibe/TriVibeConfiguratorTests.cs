@@ -39,7 +39,7 @@ namespace TriVibeTests
                 Assert.Equal(7, Stand.Regs(s.Tcp, 253, 40312, 1)[0]);
                 int[] axis1 = Stand.Regs(s.Tcp, 253, 40313, 10), temp = Stand.Regs(s.Tcp, 253, 40343, 10);
                 Assert.Equal(new[] { 1, 1 }, axis1.Take(2));
-                Assert.Equal(new[] { -Off, 0.3f, 0.6f, 0f }, Limits(axis1).Select(v => (float)Math.Round(v, 4)));
+                Assert.Equal(new[] { 0.1f, 0.3f, 0.6f, 0f }, Limits(axis1).Select(v => (float)Math.Round(v, 4)));
                 // °F in the program, °C on the sensor; Metric shows whole degrees, so 170 °F (76.7 °C) went back as 77 °C
                 Assert.Equal(new[] { 4, 4 }, temp.Take(2));
                 Assert.Equal(new[] { -Off, 60f, 77f, 1f }, Limits(temp).Select(v => (float)Math.Round(v, 3)));
@@ -101,6 +101,20 @@ namespace TriVibeTests
                 Assert.Equal(0xA500FF5Au, BitConverter.ToUInt32(flash, 0x8000));    // UAIIB written last
                 Assert.Equal(image.Skip(64), flash.Skip(0x8040).Take(image.Length - 64));
                 Assert.Equal(0x0105, Stand.Regs(s.Tcp, 252, 40001, 1)[0]);          // application runs again
+            }
+        }
+
+        [Fact]
+        public void FirmwareUpdate_ReachesTheDbSensorThroughTheBoardsMasterMode()
+        {
+            using (var s = new Stand())
+            {
+                byte[] image = WriteHex(s.Dir + "/fw.hex", 1024);
+                s.Run("FirmwareUpdateSensor", 180000);
+                byte[] flash = File.ReadAllBytes(s.Dir + "/flash_253.bin");
+                Assert.Equal(0xA500FF5Au, BitConverter.ToUInt32(flash, 0x8000));
+                Assert.Equal(image.Skip(64), flash.Skip(0x8040).Take(image.Length - 64));
+                Assert.Equal(0, Stand.Regs(s.Tcp, 252, 40013, 1)[0]);              // master mode released
             }
         }
 

@@ -41,11 +41,14 @@ namespace TriVibeTests
                 }
                 Console.Out.Flush();
                 Console.Error.Flush();
-                Environment.Exit(code);
+                _exit(code);                        // no finalizers: Mono's form finalizers crash once the display is gone
             }) { IsBackground = true }.Start();
             typeof(FormMain).Assembly.EntryPoint.Invoke(null, new object[0]);      // Program.Main
             Thread.Sleep(Timeout.Infinite);                                         // the script ends the process
         }
+
+        [System.Runtime.InteropServices.DllImport("libc")]
+        static extern void _exit(int code);
 
         // ---- jobs ----
 
@@ -72,13 +75,16 @@ namespace TriVibeTests
             SelectPortAndConnect();
             Click(F<Button>(Main, "_btnConfigAlarmInfo"));
             Form ai = WaitForm("FormAlarmInfo");
+            Do(() => F<ComboBox>(ai, "_ctrlUnits").SelectedIndex = 0);             // English (the last run's units are kept in Config.xml)
             Do(() =>
             {
                 F<TextBox>(ai, "_ctrlTripDelay").Text = "20";
                 F<ComboBox>(ai, "_ctrlAlarm1Type").SelectedIndex = 1;              // Velocity
+                F<TextBox>(ai, "_ctrlAlarm1_Low").Text = "0.10";
                 F<TextBox>(ai, "_ctrlAlarm1_High").Text = "0.30";
                 F<TextBox>(ai, "_ctrlAlarm1_HighHigh").Text = "0.60";
                 F<ComboBox>(ai, "_ctrlAlarm4Type").SelectedIndex = 1;              // Temperature (°F)
+                F<TextBox>(ai, "_ctrlAlarm4_Low").Text = "";                     // no low limit
                 F<TextBox>(ai, "_ctrlAlarm4_High").Text = "140";
                 F<TextBox>(ai, "_ctrlAlarm4_HighHigh").Text = "170";
                 F<TextBox>(ai, "_ctrlAlarm4_Hysteresis").Text = "2";
@@ -88,8 +94,8 @@ namespace TriVibeTests
             Expect(Do(() => ai.Visible), "alarm form stays open after a refused value");
 
             Do(() => F<ComboBox>(ai, "_ctrlUnits").SelectedIndex = 1);             // Metric: limits shown converted
-            Expect(Do(() => F<TextBox>(ai, "_ctrlAlarm1_High").Text) == "7.62", "axis 1 high in mm/s");
-            Expect(Do(() => F<TextBox>(ai, "_ctrlAlarm4_High").Text) == "60", "temperature high in °C");
+            Expect(Do(() => F<TextBox>(ai, "_ctrlAlarm1_High").Text) == "7.62", "axis 1 high in mm/s: " + Do(() => F<TextBox>(ai, "_ctrlAlarm1_High").Text));
+            Expect(Do(() => F<TextBox>(ai, "_ctrlAlarm4_High").Text) == "60", "temperature high in °C: " + Do(() => F<TextBox>(ai, "_ctrlAlarm4_High").Text));
             Do(() => F<TextBox>(ai, "_ctrlTripDelay").Text = "7");
             Click(F<Button>(ai, "_btnSave"));
             WaitClosed(ai);
@@ -108,26 +114,31 @@ namespace TriVibeTests
             Click(F<Button>(sel, "_btnOK"));
             WaitClosed(sel);
             WaitRegs(252, 40043, 0, 0x1000);
+            WaitIdle();
 
             var lv1 = F<ListView>(Main, "_ctrlAlarmConditionsForRelay1");
             Do(() => lv1.Items[0].Selected = true);
             Click(F<Button>(Main, "Btn_DeleteAlarmCondition1"));
             WaitRegs(252, 40043, 0, 0);
+            WaitIdle();
             Expect(Do(() => lv1.Items.Count) == 0, "condition removed from the list");
 
             var delay2 = F<TextBox>(Main, "_ctrlStartupDelay2");
             Post(() => { delay2.Text = "45"; Raise(delay2, "OnLeave"); });
             WaitRegs(252, 40045, 45);
+            WaitIdle();
 
             var adc = F<CheckBox>(Main, "_ctrlUseAdcOutput");
             Expect(Do(() => adc.Checked), "4-20mA output read as on");
             Post(() => adc.Checked = false);
             WaitRegs(252, 40050, 0);
             WaitRegs(253, 40362, 3);                                                // dynamic buffer processing
+            WaitIdle();
 
             var level = F<TextBox>(Main, "_ctrl20mALevel");
             Post(() => { level.Text = "2.5"; Raise(level, "OnLeave"); });
             WaitRegs(252, 40051, Stand.Words(2.5f));
+            WaitIdle();
             Post(() => { level.Text = "150"; Raise(level, "OnLeave"); });
             Answer(DialogResult.OK, "20mA Level should be value between 0.001ips and 100ips.");
             WaitRegs(252, 40051, Stand.Words(2.5f));
@@ -150,11 +161,13 @@ namespace TriVibeTests
             }
         }
 
-        static void FirmwareUpdate() { StartFirmwareUpdate(); Answer(DialogResult.OK, "Firmware Updated Successfully.", 120000); }
+        static void FirmwareUpdate() { StartFirmwareUpdate(0); Answer(DialogResult.OK, "Firmware Updated Successfully.", 120000); }
+
+        static void FirmwareUpdateSensor() { StartFirmwareUpdate(1); Answer(DialogResult.OK, "Firmware Updated Successfully.", 120000); }
 
         static void FirmwareCancel()
         {
-            Form fw = StartFirmwareUpdate();
+            Form fw = StartFirmwareUpdate(0);
             var log = F<ListBox>(fw, "_ctrlLog");
             Stand.Wait(() => Do(() => log.Items.Contains("Writing Data ...")), 60000, "writing to start");
             Click(F<Button>(fw, "_btnCancel"));
@@ -162,7 +175,7 @@ namespace TriVibeTests
             WaitClosed(fw);
         }
 
-        static Form StartFirmwareUpdate()
+        static Form StartFirmwareUpdate(int device)
         {
             SelectPort();
             Post(() => F<ToolStripMenuItem>(Main, "updateFirmwareToolStripMenuItem").PerformClick());
@@ -170,7 +183,7 @@ namespace TriVibeTests
             Expect(Do(() => F<TextBox>(st, "_ctrlComPort").Text) == Port, "settings show the COM port");
             Do(() =>
             {
-                F<ComboBox>(st, "_ctrlTargetDevice").SelectedIndex = 0;            // TriVibe
+                F<ComboBox>(st, "_ctrlTargetDevice").SelectedIndex = device;       // 0 TriVibe, 1 ELSAVIA DB sensor
                 F<TextBox>(st, "_ctrlHexFilePath").Text = Dir + "/fw.hex";
                 F<NumericUpDown>(st, "_ctrlRebootDelay").Value = 1000;
             });
@@ -222,6 +235,7 @@ namespace TriVibeTests
         static void SelectPort()
         {
             var ports = F<ComboBox>(Main, "_ctrlPortList");
+            Stand.Wait(() => Do(() => ports.Items.Contains(Port)), 10000, "FormMain to list " + Port);
             Do(() => ports.SelectedItem = Port);
             Expect(Do(() => (string)ports.SelectedItem) == Port, "port listed: " + Do(() => string.Join(",", ports.Items.Cast<object>())));
         }
@@ -236,6 +250,12 @@ namespace TriVibeTests
         static void WaitStatus(string text)
         {
             Stand.Wait(() => Do(() => F<Label>(Main, "_ctrlStatus").Text) == text, 30000, "status " + text + " (is " + Do(() => F<Label>(Main, "_ctrlStatus").Text) + ")");
+        }
+
+        /// <summary>Until an auto save has ended (it pumps events while it waits for the live-data thread).</summary>
+        static void WaitIdle()
+        {
+            Stand.Wait(() => Do(() => F<Button>(Main, "_btnProgram").Enabled && !F<Label>(Main, "_ctrlStatus").Text.Contains("Writing")), 20000, "auto save to end");
         }
 
         static string WaitLive(ListView lv)
@@ -283,7 +303,11 @@ namespace TriVibeTests
 
         static void WaitClosed(Form f) { Stand.Wait(() => !Do(() => f.Visible), 20000, f.GetType().Name + " to close"); }
 
-        static void Click(Button b) { Post(() => b.PerformClick()); }
+        static void Click(Button b)
+        {
+            Stand.Wait(() => Do(() => b.Enabled && b.Visible), 20000, b.Name + " enabled");   // PerformClick skips a disabled button
+            Post(() => b.PerformClick());
+        }
 
         static void Raise(Control c, string onEvent) { typeof(Control).GetMethod(onEvent, Any).Invoke(c, new object[] { EventArgs.Empty }); }
 

@@ -173,7 +173,7 @@ namespace TriVibeConfigurator
 
       public static string GetAccelUnits(Units u)
       {
-         if (u == Units.MKS)
+         if (u == Units.Metric)
             return "mm/ss (rms)";
          else
             return "g (rms)";
@@ -181,7 +181,7 @@ namespace TriVibeConfigurator
 
       public static string GetVelocityUnits(Units u)
       {
-         if (u == Units.MKS)
+         if (u == Units.Metric)
             return "mm/s (rms)";
          else
             return "ips (rms)";
@@ -189,7 +189,7 @@ namespace TriVibeConfigurator
 
       public static string GetDisplacementUnits(Units u)
       {
-         if (u == Units.MKS)
+         if (u == Units.Metric)
             return "m";
          else
             return "mils";
@@ -197,7 +197,7 @@ namespace TriVibeConfigurator
 
       public static string GetTemperatureUnits(Units u)
       {
-         if (u == Units.MKS)
+         if (u == Units.Metric)
             return "°C";
          else
             return "°F";

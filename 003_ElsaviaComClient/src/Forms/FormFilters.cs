@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using WinMLib;
+using GalroRa.WinMLib;
 using GalroRa.ElsaviaComClient.Configuration;
 using GalroRa.ElsaviaComClient.Helpers;
 using System.Collections.Generic;

@@ -27,7 +27,7 @@ namespace GalroRa.ElsaviaComClient.Forms
 
             switch (axis)
             {
-                case Axis.Axis1:
+                case Axis.A1:
 
                     switch (SignalCharacteristic)
                     {
@@ -47,7 +47,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                             throw new ArgumentException("Cannot build ChartDataKey from provided parameters");
                     }
                     break;
-                case Axis.Axis2:
+                case Axis.A2:
                     switch (SignalCharacteristic)
                     {
                         case SignalCharacteristic.RawData:
@@ -66,7 +66,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                             throw new ArgumentException("Cannot build ChartDataKey from provided parameters");
                     }
                     break;
-                case Axis.Axis3:
+                case Axis.A3:
                     switch (SignalCharacteristic)
                     {
                         case SignalCharacteristic.RawData:
@@ -140,7 +140,7 @@ namespace GalroRa.ElsaviaComClient.Forms
 
         void OnUnitsChanged_UpdateChartsData()
         {
-            foreach (var axis in new Axis[] { Axis.Axis1, Axis.Axis2, Axis.Axis3 })
+            foreach (var axis in new Axis[] { Axis.A1, Axis.A2, Axis.A3 })
             {
                 {
                     var key = GetChartKey(_SelectedSensorRtu, axis, SignalCharacteristic.Accelaration);
@@ -184,7 +184,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                 }
             }
 
-            UpdateAVDCharts(updateMinAndMax: false);
+            UpdateAVDCharts(OnlyAddNew: false);
         }
 
         void OnUnitsChanged_UpdateFormLabels()
@@ -229,9 +229,9 @@ namespace GalroRa.ElsaviaComClient.Forms
         {
             var axises = new Axis[]
             {
-                Axis.Axis1,
-                Axis.Axis2,
-                Axis.Axis3
+                Axis.A1,
+                Axis.A2,
+                Axis.A3
             };
 
             if (_VibrationAndTempValues.IsTemperatureValid)
@@ -323,7 +323,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                 _ElsaviaComDevice.SimulatedSignalsForA2.Add(si2);
                 _ElsaviaComDevice.SimulatedSignalsForA3.Add(si3);
 
-                _ElsaviaComDevice.Mode = OperationMode.Simulating;
+                _ElsaviaComDevice.Mode = OperationMode.Simulator;
             }
 
             ClearSignalValuesOnForm();
@@ -648,32 +648,32 @@ namespace GalroRa.ElsaviaComClient.Forms
 
             switch (sensorType)
             {
-                case SensorTypes.Sensor2G:
+                case SensorTypes.ST_2G2G:
                     name = "2G";
                     break;
-                case SensorTypes.Sensor2G4G:
-                    name = (axis == Axis.AxisXZ) ? "2G" : "4G";
+                case SensorTypes.ST_2G4G:
+                    name = (axis == Axis.A123_S1) ? "2G" : "4G";
                     break;
-                case SensorTypes.Sensor2G25G:
-                    name = (axis == Axis.AxisXZ) ? "2G" : "25G";
+                case SensorTypes.ST_2G832M:
+                    name = (axis == Axis.A123_S1) ? "2G" : "25G";
                     break;
-                case SensorTypes.SensorType3:
-                    name = (axis == Axis.AxisXZ) ? "$G" : "sG";
+                case SensorTypes.ST_4G2G:
+                    name = (axis == Axis.A123_S1) ? "$G" : "sG";
                     break;
-                case SensorTypes.Sensor4G25G:
-                    name = (axis == Axis.AxisXZ) ? "4G" : "25G";
+                case SensorTypes.ST_4G832M:
+                    name = (axis == Axis.A123_S1) ? "4G" : "25G";
                     break;
-                case SensorTypes.Sensor25G2G:
-                    name = (axis == Axis.AxisXZ) ? "25G" : "2G";
+                case SensorTypes.ST_832M2G:
+                    name = (axis == Axis.A123_S1) ? "25G" : "2G";
                     break;
-                case SensorTypes.Sensor25G4G:
-                    name = (axis == Axis.AxisXZ) ? "25G" : "4G";
+                case SensorTypes.ST_832M4G:
+                    name = (axis == Axis.A123_S1) ? "25G" : "4G";
                     break;
-                case SensorTypes.Sensor4G10G:
-                    name = (axis == Axis.AxisXZ) ? "4G" : "10G";
+                case SensorTypes.ST_4G10G:
+                    name = (axis == Axis.A123_S1) ? "4G" : "10G";
                     break;
-                case SensorTypes.Sensor100G10G:
-                    name = (axis == Axis.AxisXZ) ? "100G" : "10G";
+                case SensorTypes.ST_100G10G:
+                    name = (axis == Axis.A123_S1) ? "100G" : "10G";
                     break;
             }
 

@@ -4,10 +4,8 @@
 using GalroRa.ElsaviaComDevice;
 using GalroRa.ElsaviaComClient.Configuration;
 using System.Windows.Forms;
-using Modbus;
-using ModbusClient;
+using GalroRa.Modbus;
 using GalroRa.ElsaviaComClient.Helpers;
-using GalroRa.ElsaviaComCommon.Helpers;
 
 namespace GalroRa.ElsaviaComClient.Forms
 {

@@ -1150,6 +1150,14 @@ namespace GalroRa.ElsaviaComDevice
                             SensorToPoll.UpdateAirVibeAccLevel = false;
                             AccLevelUpdateCompleted?.Invoke(this, new EventArgs());
                         }
+                        if (spi.UpdateAirVibeHardwareFilter)
+                        {
+                            try { await WriteAirVibeHardwareFilterAsync(spi); }
+                            catch { OnSendMessage(new SendMessageEventArgs("ERROR: Update AirVibe Hardware Filter failed")); }
+                            spi.UpdateAirVibeHardwareFilter = false;
+                            SensorToPoll.UpdateAirVibeHardwareFilter = false;
+                            HwFilterUpdateCompleted?.Invoke(this, new EventArgs());
+                        }
                         #endregion
 
                         MsgString = String.Format("Setup polling for sensor RTU #{0}", spi.Rtu);

@@ -11,6 +11,7 @@ using GalroRa.Modbus;
 using GalroRa.ElsaviaComSignalProcessing;
 using TriVibeConfigurator.Constants;
 using TriVibeConfigurator.Forms;
+using JaldaDor;
 
 namespace TriVibeConfigurator
 {
@@ -613,6 +614,7 @@ namespace TriVibeConfigurator
                 if (_ModbusClient != null)
                 {
                     _ModbusClient.Disconnect();
+                    _ModbusClient = null;
                 }
 
                 if (_SerialPort != null)
@@ -1016,22 +1018,22 @@ namespace TriVibeConfigurator
 
                     if (Program.Cfg.Alarms[i].Low != Config.InvalidAlarmValueLow)
                     {
-                        Program.Cfg.Alarms[i].Low = (float) Converter.ConverTemperature(Program.Cfg.Alarms[i].Low, Units.Metric);
+                        Program.Cfg.Alarms[i].Low = (float) Converter.ConverTemperature(Program.Cfg.Alarms[i].Low, Units.English);
                     }
 
                     if (Program.Cfg.Alarms[i].High != Config.InvalidAlarmValueHigh)
                     {
-                        Program.Cfg.Alarms[i].High = (float) Converter.ConverTemperature(Program.Cfg.Alarms[i].High, Units.Metric);
+                        Program.Cfg.Alarms[i].High = (float) Converter.ConverTemperature(Program.Cfg.Alarms[i].High, Units.English);
                     }
 
                     if (Program.Cfg.Alarms[i].HighHigh != Config.InvalidAlarmValueHighHigh)
                     {
-                        Program.Cfg.Alarms[i].HighHigh = (float) Converter.ConverTemperature(Program.Cfg.Alarms[i].HighHigh, Units.Metric);
+                        Program.Cfg.Alarms[i].HighHigh = (float) Converter.ConverTemperature(Program.Cfg.Alarms[i].HighHigh, Units.English);
                     }
 
                     if (Program.Cfg.Alarms[i].Hysteresis != Config.InvalidAlarmValueHigh)
                     {
-                        Program.Cfg.Alarms[i].Hysteresis = (float) Converter.ConverTemperatureDiff(Program.Cfg.Alarms[i].Hysteresis, Units.Metric);
+                        Program.Cfg.Alarms[i].Hysteresis = (float) Converter.ConverTemperatureDiff(Program.Cfg.Alarms[i].Hysteresis, Units.English);
                     }
                 }
             }
@@ -1088,22 +1090,22 @@ namespace TriVibeConfigurator
                     // Convert Alarm Limits (values) from Fahrenheit to Celsius
                     if (lowLimit != Config.InvalidAlarmValueLow)
                     {
-                        lowLimit = (float) Converter.ConverTemperature(lowLimit, Units.English);
+                        lowLimit = (float) Converter.ConverTemperature(lowLimit, Units.Metric);
                     }
 
                     if (highLimit != Config.InvalidAlarmValueHigh)
                     {
-                        highLimit = (float) Converter.ConverTemperature(highLimit, Units.English);
+                        highLimit = (float) Converter.ConverTemperature(highLimit, Units.Metric);
                     }
 
                     if (highHighLimit != Config.InvalidAlarmValueHighHigh)
                     {
-                        highHighLimit = (float) Converter.ConverTemperature(highHighLimit, Units.English);
+                        highHighLimit = (float) Converter.ConverTemperature(highHighLimit, Units.Metric);
                     }
 
                     if (alarmHysteresis != Config.InvalidAlarmValueHigh)
                     {
-                        alarmHysteresis = (float) Converter.ConverTemperatureDiff(alarmHysteresis, Units.English);
+                        alarmHysteresis = (float) Converter.ConverTemperatureDiff(alarmHysteresis, Units.Metric);
                     }
                 }
 
@@ -1151,7 +1153,6 @@ namespace TriVibeConfigurator
             }
 
             // Always in Celsius
-            Temperature = (float) Converter.ConverTemperature(Temperature, Units.Metric);
             
             liveData.Add(LiveDataChannel.Temperature, Temperature);
             

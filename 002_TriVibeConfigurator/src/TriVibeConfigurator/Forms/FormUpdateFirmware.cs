@@ -8,6 +8,7 @@ using GalroRa.WinMLib;
 using TriVibeConfigurator.Configuration;
 using TriVibeConfigurator.Models;
 using JaldaDor;
+using JaldaDor.Exceptions;
 
 namespace TriVibeConfigurator.Forms
 {

@@ -18,7 +18,7 @@ namespace GalroRa.ElsaviaComClient.Configuration
     public class ElsaviaComClientConfig
     {
         private AssemblyInfo _AssemblyInfo = null;
-        public static readonly Axis DefaultAxis = Axis.X | Axis.Z;
+        public static readonly Axis DefaultAxis = Axis.A123_S1;
         public static readonly int DefaultSamplesTime = 1000;
         public static readonly int DefaultSamplesNumber = 512;
 
@@ -283,7 +283,7 @@ namespace GalroRa.ElsaviaComClient.Configuration
 
         public void SetDefaults()
         {
-            this.ShowAxises = (byte)(Axis.X | Axis.Y | Axis.Z);
+            this.ShowAxises = 7; // X|Y|Z flags as Axis_OnSelectedValueChanged sets them
             this.LowPassFrequency = 1500;
             this.HighPassFrequency = 1.5;
             this.HideDisplacementViewes = true;
@@ -324,9 +324,9 @@ namespace GalroRa.ElsaviaComClient.Configuration
             get
             {
                 if (WindowFunctionName == "Hamming")
-                    return WindowFuncions.Hamming;
+                    return WindowFuncions.HammingWindow;
                 else
-                    return WindowFuncions.Hanning;
+                    return WindowFuncions.HanningWindow;
             }
         }
 

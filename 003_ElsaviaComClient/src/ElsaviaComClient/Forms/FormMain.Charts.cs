@@ -233,19 +233,19 @@ public partial class FormMain : Form
       case ChartInfo.ChartId.XAcceleration :
       case ChartInfo.ChartId.XVelocity:
       case ChartInfo.ChartId.XDisplacement:
-        return GalroRa.ElsaviaComDevice.Constants.Axis.X;
+        return GalroRa.ElsaviaComDevice.Constants.Axis.A1;
 
       case ChartInfo.ChartId.Axis2Raw :
       case ChartInfo.ChartId.YAcceleration :
       case ChartInfo.ChartId.YVelocity:
       case ChartInfo.ChartId.YDisplacement:
-        return GalroRa.ElsaviaComDevice.Constants.Axis.Y;
+        return GalroRa.ElsaviaComDevice.Constants.Axis.A2;
 
       case ChartInfo.ChartId.Axis3Raw :
       case ChartInfo.ChartId.ZAcceleration :
       case ChartInfo.ChartId.ZVelocity:
       case ChartInfo.ChartId.ZDisplacement:
-        return GalroRa.ElsaviaComDevice.Constants.Axis.Z;
+        return GalroRa.ElsaviaComDevice.Constants.Axis.A3;
 
       default:
         throw new ArgumentException();

@@ -1,12 +1,6 @@
-using GalroRa.IO;
 using GalroRa.Modbus;
-using GalroRa.ElsaviaComClient.Calculations;
 using GalroRa.ElsaviaComClient.Configuration;
-using GalroRa.ElsaviaComClient.Controls;
-using GalroRa.ElsaviaComClient.Export;
 using GalroRa.ElsaviaComClient.Helpers;
-using GalroRa.ElsaviaComClient.Loggers;
-using GalroRa.ElsaviaComClient.Wrappers;
 using GalroRa.ElsaviaComDevice;
 using GalroRa.ElsaviaComDevice.Constants;
 using GalroRa.ElsaviaComDevice.Events;
@@ -19,7 +13,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using static GalroRa.ElsaviaComClient.Accounting.Alarm;
 
 namespace GalroRa.ElsaviaComClient.Forms
 {
@@ -153,7 +146,7 @@ namespace GalroRa.ElsaviaComClient.Forms
             await UpdateSensorMode();
             await UpdateSensitivityInfo();
 
-            if (_CurrentSensor.SensorMode == SensorModes.SensorImpactZero)
+            if (_CurrentSensor.SensorMode == SensorModes.IMPACT)
                 await UpdateZeroLevelInfo();
         }
         
@@ -226,7 +219,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                     SensorModes sensorMode = await _ElsaviaComDevice.ReadSensorModeAsync(_ElsaviaComDevice.CommSettings.RtuNumber);
                     _CurrentSensor.SensorMode = sensorMode;
 
-                    if (sensorMode<SensorModes.SensorMinimum || sensorMode>SensorModes.SensorMaximum)
+                    if (sensorMode<SensorModes.COLLECT || sensorMode>SensorModes.DETONATION)
                     {
                         MessageBox.Show(String.Format("Sensor Mode is undefined.") +
                                 "\nSensor RTU : " + _ElsaviaComDevice.CommSettings.RtuNumber,
@@ -234,7 +227,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                         break;
                     }
 
-                    if (sensorMode == SensorModes.SensorImpact) // Read alarm threshold
+                    if (sensorMode == SensorModes.IMPACT) // Read alarm threshold
                     {
                         //
                         //  #470 Alarm Threshold
@@ -277,7 +270,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                     _CurrentSensor.SensorType = sensorType;
 
                     //--------- Show Sensor Type Messagebox if Undefined ---------
-                    if (sensorType == SensorTypes.SensorTypeUndefined)
+                    if (sensorType == SensorTypes.ST_UNDEFINED)
                     {
                         string Info = String.Format("Sensor Type is undefined.") +
                                 "\nSensor RTU : " + _ElsaviaComDevice.CommSettings.RtuNumber;
@@ -409,7 +402,7 @@ namespace GalroRa.ElsaviaComClient.Forms
             _ElsaviaComDevice.TemperatureReceived += OnTemperatureReceived;
             _ElsaviaComDevice.DataReadingProgress += OnDataReadingProgress;
 
-            _ElsaviaComDevice.Mode = OperationMode.Online;
+            _ElsaviaComDevice.Mode = OperationMode.Real;
             _ElsaviaComDevice.StartPolling();
         }
 
@@ -488,7 +481,7 @@ namespace GalroRa.ElsaviaComClient.Forms
             _VibrationAndTempValues.Temperature = Temp;
             _VibrationAndTempValues.IsTemperatureValid = true;
 
-            if (_Cfg.Units == Units.MetricUnits)
+            if (_Cfg.Units == Units.English)
                 Temp = Converter.ConverTemperature(Temp, _Cfg.Units);
 
             UpdateTemperatureValueOnForm(Temp);
@@ -514,7 +507,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                 return;
             }
 
-            if (args.Exception is ModbusExceptionException ex && ex.Code == (byte)ModbusException.SensorBusyWithAnotherClient)
+            if (args.Exception is ModbusExceptionException ex && ex.Code == ModbusExceptionCodes.BUSY)
             {
                 String Txt = String.Format("Sensor is busy by another client.");
                 Txt += "\n\nDo you want to disconnect?";
@@ -540,7 +533,7 @@ namespace GalroRa.ElsaviaComClient.Forms
             if (args.Exception is ElsaviaComCommException x)
             {
                 var fm = new FormAutoCloseMessage();
-                if (x.Code != ElsaviaComCommException.SENSOR_INVALID)
+                if (x.Code != ElsaviaComCommException.ModbusFailureLimit)
                 {
                     // Для диагностики в облаке, вывод сообщений без остановки
                     fm.Show(args.Message, _Cfg.Title, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, 5000);
@@ -582,13 +575,13 @@ namespace GalroRa.ElsaviaComClient.Forms
         private Axis MapToSimpleAxis(Axis CurrAxis)
         {
             
-            if ((CurrAxis == Axis.AxisX) || (CurrAxis == Axis.AccelerationAxisX))
-                return Axis.AccelerationX;
+            if ((CurrAxis == Axis.A1S1) || (CurrAxis == Axis.A1S2))
+                return Axis.A1;
             
-            if ((CurrAxis == Axis.AxisY) || (CurrAxis == Axis.AccelerationAxisY))
-                return Axis.AccelerationY;
+            if ((CurrAxis == Axis.A2S1) || (CurrAxis == Axis.A2S2))
+                return Axis.A2;
             
-            return Axis.AccelerationZ;
+            return Axis.A3;
         }
         
         /// <summary>
@@ -709,7 +702,7 @@ namespace GalroRa.ElsaviaComClient.Forms
 
             ChannelCount = RawData.Count;
 
-            if ((CurrAxis == Axis.ImpActAxes) || (CurrAxis == Axis.AccelerationAxes))
+            if ((CurrAxis == Axis.A123_S1) || (CurrAxis == Axis.A123_S2))
                 ChannelCount /= 3;
             
             if (RawData.Count == 0)
@@ -718,7 +711,7 @@ namespace GalroRa.ElsaviaComClient.Forms
             _RawDataBuffer.data.Clear();
             _RawDataBuffer.time = StartTime;
 
-            if ((CurrAxis == Axis.ImpActAxes) || (CurrAxis == Axis.AccelerationAxes)) // 3-axis ImpAct and NetAct
+            if ((CurrAxis == Axis.A123_S1) || (CurrAxis == Axis.A123_S2)) // 3-axis ImpAct and NetAct
             {
                 for (int j = 0; j < 3; j++)
                 {
@@ -728,19 +721,19 @@ namespace GalroRa.ElsaviaComClient.Forms
                     if (j == 0) // X-axis
                         if ((_ctrlAxis.SelectedIndex == 0) || (_ctrlAxis.SelectedIndex == 3))
                         {
-                            Axis axis1 = CurrAxis == Axis.ImpActAxes ? Axis.AxisX : Axis.AccelerationAxisX;
+                            Axis axis1 = CurrAxis == Axis.A123_S1 ? Axis.A1S1 : Axis.A1S2;
                             CacheDataReceived(RawData, startIdx, endIdx, axis1);
                         }
                     if (j == 1) // Y-axis
                         if ((_ctrlAxis.SelectedIndex == 1) || (_ctrlAxis.SelectedIndex == 3))
                         {
-                            Axis axis2 = CurrAxis == Axis.ImpActAxes ? Axis.AxisY : Axis.AccelerationAxisY;
+                            Axis axis2 = CurrAxis == Axis.A123_S1 ? Axis.A2S1 : Axis.A2S2;
                             CacheDataReceived(RawData, startIdx, endIdx, axis2);
                         }
                     if (j == 2) // Z-axis
                         if ((_ctrlAxis.SelectedIndex == 2) || (_ctrlAxis.SelectedIndex == 3))
                         {
-                            Axis axis3 = CurrAxis == Axis.ImpActAxes ? Axis.AxisZ : Axis.AccelerationAxisZ;
+                            Axis axis3 = CurrAxis == Axis.A123_S1 ? Axis.A3S1 : Axis.A3S2;
                             CacheDataReceived(RawData, startIdx, endIdx, axis3);
                         }
                 }

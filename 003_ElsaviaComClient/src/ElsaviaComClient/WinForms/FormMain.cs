@@ -1080,7 +1080,6 @@ namespace GalroRa.ElsaviaComClient.Forms
 			this._ctrlFres.Name = "_ctrlFres";
 			this._ctrlFres.Size = new System.Drawing.Size(63, 21);
 			this._ctrlFres.TabIndex = 22;
-			this._ctrlFres.SelectedIndexChanged += new System.EventHandler(this.Fres_SelectedIndexChanged);
 			// 
 			// _ctrlFmax
 			// 
@@ -1090,7 +1089,6 @@ namespace GalroRa.ElsaviaComClient.Forms
 			this._ctrlFmax.Name = "_ctrlFmax";
 			this._ctrlFmax.Size = new System.Drawing.Size(63, 21);
 			this._ctrlFmax.TabIndex = 22;
-			this._ctrlFmax.SelectedIndexChanged += new System.EventHandler(this.Fmax_SelectedIndexChanged);
 			// 
 			// label5
 			// 

@@ -50,12 +50,12 @@ namespace GalroRa.ElsaviaComClient.Forms
                     writer.WriteLine(strLine);
 
                     // Пробуем прочитать исходные данные
-                    var curX = dataByAxis.ContainsKey(Axis.AccelMilliGX) ? dataByAxis[Axis.AccelMilliGX] :
-                               dataByAxis.ContainsKey(Axis.AccelX) ? dataByAxis[Axis.AccelX] : null;
-                    var curY = dataByAxis.ContainsKey(Axis.AccelMilliGY) ? dataByAxis[Axis.AccelMilliGY] :
-                               dataByAxis.ContainsKey(Axis.AccelY) ? dataByAxis[Axis.AccelY] : null;
-                    var curZ = dataByAxis.ContainsKey(Axis.AccelMilliGZ) ? dataByAxis[Axis.AccelMilliGZ] :
-                               dataByAxis.ContainsKey(Axis.AccelZ) ? dataByAxis[Axis.AccelZ] : null;
+                    var curX = dataByAxis.ContainsKey(Axis.A1S1) ? dataByAxis[Axis.A1S1] :
+                               dataByAxis.ContainsKey(Axis.A1S2) ? dataByAxis[Axis.A1S2] : null;
+                    var curY = dataByAxis.ContainsKey(Axis.A2S1) ? dataByAxis[Axis.A2S1] :
+                               dataByAxis.ContainsKey(Axis.A2S2) ? dataByAxis[Axis.A2S2] : null;
+                    var curZ = dataByAxis.ContainsKey(Axis.A3S1) ? dataByAxis[Axis.A3S1] :
+                               dataByAxis.ContainsKey(Axis.A3S2) ? dataByAxis[Axis.A3S2] : null;
                     // Вычисляем ускорение, скорость
                     var accelX = curX == null ? null : SignalProcessing.ConvertToAcceleration(curX);
                     var accelY = curY == null ? null : SignalProcessing.ConvertToAcceleration(curY);
@@ -99,8 +99,8 @@ namespace GalroRa.ElsaviaComClient.Forms
         private void CalculateAndUpdateChartsData(SensorPollInfo si, Axis axis, DateTime time, List<double> data)
         {
             var axisIndex = 0;
-            if (axis == Axis.AccelGY) axisIndex = 1;
-            if (axis == Axis.AccelGZ) axisIndex = 2;
+            if (axis == Axis.A2) axisIndex = 1;
+            if (axis == Axis.A3) axisIndex = 2;
 
             _AccelFFTData[axisIndex].Clear();
 
@@ -269,17 +269,17 @@ namespace GalroRa.ElsaviaComClient.Forms
         {
             switch (Axis)
             {
-                case Axis.AccelGX:
+                case Axis.A1:
                     _ctrlXAccel.Text = $"{Accel:0.000}";
                     _ctrlXVelocity.Text = $"{Velocity:0.000}";
                     _ctrlXDisplacement.Text = $"{Displacement:0.000}";
                     break;
-                case Axis.AccelGY:
+                case Axis.A2:
                     _ctrlYAccel.Text = $"{Accel:0.000}";
                     _ctrlYVelocity.Text = $"{Velocity:0.000}";
                     _ctrlYDisplacement.Text = $"{Displacement:0.000}";
                     break;
-                case Axis.AccelGZ:
+                case Axis.A3:
                     _ctrlZAccel.Text = $"{Accel:0.000}";
                     _ctrlZVelocity.Text = $"{Velocity:0.000}";
                     _ctrlZDisplacement.Text = $"{Displacement:0.000}";

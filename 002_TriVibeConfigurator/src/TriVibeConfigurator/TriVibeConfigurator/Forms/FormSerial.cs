@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.IO.Ports;
 using GalroRa.Modbus;
 using TriVibeConfigurator.Configuration;
+using JaldaDor;
 using System.Threading;
 
 namespace TriVibeConfigurator.Forms

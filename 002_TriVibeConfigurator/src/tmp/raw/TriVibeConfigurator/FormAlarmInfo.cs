@@ -138,23 +138,23 @@ namespace TriVibeConfigurator
                 double high = (double)param.High;
                 double highHigh = (double)param.HighHigh;
                 double hysteresis = (double)param.Hysteresis;
-                if (u == Units.SI)
+                if (u == Units.Metric)
                 {
                     if (param.Type == 1)
                     {
                         if (low != Config.InvalidAlarmValueLow)
                         {
-                            low = Converter.ConvertVelocity(low, Units.SI);
+                            low = Converter.ConvertVelocity(low, Units.Metric);
                         }
                         if (high != Config.InvalidAlarmValueHigh)
                         {
-                            high = Converter.ConvertVelocity(high, Units.SI);
+                            high = Converter.ConvertVelocity(high, Units.Metric);
                         }
                         if (highHigh != Config.InvalidAlarmValueHigh)
                         {
-                            highHigh = Converter.ConvertVelocity(highHigh, Units.SI);
+                            highHigh = Converter.ConvertVelocity(highHigh, Units.Metric);
                         }
-                        hysteresis = Converter.ConvertVelocity(hysteresis, Units.SI);
+                        hysteresis = Converter.ConvertVelocity(hysteresis, Units.Metric);
                     }
                     else
                     {
@@ -162,17 +162,17 @@ namespace TriVibeConfigurator
                         {
                             if (low != Config.InvalidAlarmValueLow)
                             {
-                                low = Converter.ConvertAcceleration(low, Units.SI);
+                                low = Converter.ConvertAcceleration(low, Units.Metric);
                             }
                             if (high != Config.InvalidAlarmValueHigh)
                             {
-                                high = Converter.ConvertAcceleration(high, Units.SI);
+                                high = Converter.ConvertAcceleration(high, Units.Metric);
                             }
                             if (highHigh != Config.InvalidAlarmValueHigh)
                             {
-                                highHigh = Converter.ConvertAcceleration(highHigh, Units.SI);
+                                highHigh = Converter.ConvertAcceleration(highHigh, Units.Metric);
                             }
-                            hysteresis = Converter.ConvertAcceleration(hysteresis, Units.SI);
+                            hysteresis = Converter.ConvertAcceleration(hysteresis, Units.Metric);
                         }
                         else
                         {
@@ -180,17 +180,17 @@ namespace TriVibeConfigurator
                             {
                                 if (low != Config.InvalidAlarmValueLow)
                                 {
-                                    low = Converter.ConverTemperature(low, Units.SI);
+                                    low = Converter.ConverTemperature(low, Units.Metric);
                                 }
                                 if (high != Config.InvalidAlarmValueHigh)
                                 {
-                                    high = Converter.ConverTemperature(high, Units.SI);
+                                    high = Converter.ConverTemperature(high, Units.Metric);
                                 }
                                 if (highHigh != Config.InvalidAlarmValueHigh)
                                 {
-                                    highHigh = Converter.ConverTemperature(highHigh, Units.SI);
+                                    highHigh = Converter.ConverTemperature(highHigh, Units.Metric);
                                 }
-                                hysteresis = Converter.ConverTemperatureDiff(hysteresis, Units.SI);
+                                hysteresis = Converter.ConverTemperatureDiff(hysteresis, Units.Metric);
                             }
                         }
                     }
@@ -287,7 +287,7 @@ namespace TriVibeConfigurator
                 {
                     param.Hysteresis = float.Parse(ctrlHysteresis.Text);
                 }
-                if (u == Units.SI)
+                if (u == Units.Metric)
                 {
                     if (param.Type == 1)
                     {
@@ -622,7 +622,7 @@ namespace TriVibeConfigurator
                     {
                         float tempLow = Config.LowTemperatureLimitF;
                         float tempHigh = Config.HighTemperatureLimitF;
-                        if (this._LastUsedUnits == Units.SI)
+                        if (this._LastUsedUnits == Units.Metric)
                         {
                             tempHigh = Config.HighTemperatureLimitC;
                             tempLow = Config.LowTemperatureLimitC;

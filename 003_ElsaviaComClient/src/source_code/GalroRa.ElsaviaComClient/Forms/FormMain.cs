@@ -32,7 +32,7 @@ namespace GalroRa.ElsaviaComClient.Forms
             string xVal= chart.Series[0].Points[pointIndex].AxisLabel;
             e.Text = string.Format("Acceleration: {0:0.0000} {1} \nFrequency: {2} Hz",
                 chart.Series[0].Points[pointIndex].YValues[0],
-                (_Cfg.Units == Units.MetricRms) ? "mm/ss RMS" : "g RMS", xVal);
+                (_Cfg.Units == Units.Metric) ? "mm/ss RMS" : "g RMS", xVal);
         }
         void Chart_GetToolTipText2(object sender, ToolTipEventArgs e)
         {
@@ -336,36 +336,36 @@ namespace GalroRa.ElsaviaComClient.Forms
 
             ElsaviaComDevice.Constants.Axis FineAxis = GetAxisFromText();
             // не может быть axix = XYZ_RMS, XYZ_TRUE_RMS
-            if (FineAxis == ElsaviaComDevice.Constants.Axis.XYZ_RMS)
+            if (FineAxis == ElsaviaComDevice.Constants.Axis.A123_S2)
             {
                 // тут выбираем по какой из рассчитанных осей будем рисовать графики
                 if (DebugAxis == "1")
                 {
-                    FineAxis = ElsaviaComDevice.Constants.Axis.RX;
+                    FineAxis = ElsaviaComDevice.Constants.Axis.A1S2;
                 }
                 else if (DebugAxis == "2")
                 {
-                    FineAxis = ElsaviaComDevice.Constants.Axis.RY;
+                    FineAxis = ElsaviaComDevice.Constants.Axis.A2S2;
                 }
                 else if (DebugAxis == "3")
                 {
-                    FineAxis = ElsaviaComDevice.Constants.Axis.RZ;
+                    FineAxis = ElsaviaComDevice.Constants.Axis.A3S2;
                 }
             }
-            else if (FineAxis == ElsaviaComDevice.Constants.Axis.XYZ_TRUE_RMS)
+            else if (FineAxis == ElsaviaComDevice.Constants.Axis.A123_S1)
             {
                 // тут выбираем по какой из рассчитанных осей будем рисовать графики
                 if (DebugAxis == "1")
                 {
-                    FineAxis = ElsaviaComDevice.Constants.Axis.X;
+                    FineAxis = ElsaviaComDevice.Constants.Axis.A1S1;
                 }
                 else if (DebugAxis == "2")
                 {
-                    FineAxis = ElsaviaComDevice.Constants.Axis.Y;
+                    FineAxis = ElsaviaComDevice.Constants.Axis.A2S1;
                 }
                 else if (DebugAxis == "3")
                 {
-                    FineAxis = ElsaviaComDevice.Constants.Axis.Z;
+                    FineAxis = ElsaviaComDevice.Constants.Axis.A3S1;
                 }
             }
             // заполнить текущими данными графики текущего отладочного типа

@@ -8,6 +8,6 @@ namespace ElsaviaRs485Configurator.Views
         void Initialize(SensorConfig cfg);
         void UpdateControls(SensorConfig cfg);
         SensorConfig UpdateSensorConfig(SensorConfig cfg);
-        (bool isValid, List<string> messages) IsDataValid();
+        (bool IsValid, List<string> errs) IsDataValid();
     }
 }

@@ -7,8 +7,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 
-using WinMLib;
-using WinMLib.Controls;
+using GalroRa.WinMLib;
 
 using GalroRa.ElsaviaComClient.Properties;
 using GalroRa.ElsaviaComClient.Helpers;
@@ -155,7 +154,7 @@ namespace GalroRa.ElsaviaComClient.Forms {
 								double yMin;
 								double yMax;
 								SignalProcessing.FindMinMax(Accs, out yMin, out yMax);
-								if (_CurrentSensor.SensorMode == SensorModes.Supervisory) {
+								if (_CurrentSensor.SensorMode == SensorModes.IMPACT) {
 									// add alert and danger threshold to min-max calculation (for supervisory)
 									yMin = (yMin < (_CurrentSensor.DangerThreshold * (-1.0))) ? yMin : (_CurrentSensor.DangerThreshold * (-1.00));
 									yMax = (yMax > (_CurrentSensor.DangerThreshold * (+1.0))) ? yMax : (_CurrentSensor.DangerThreshold * (+1.00));
@@ -183,7 +182,7 @@ namespace GalroRa.ElsaviaComClient.Forms {
 										Chart.Series[0].Points[idx].AxisLabel = string.Format("{0}:{1}",Diff.ToString("fff"),MicroSeconds);
 									}
 									Chart.Series[0].Points[idx].ToolTip = String.Format("{0:0.000}", Accs[i]); // xx.yyy
-									if (_CurrentSensor.SensorMode == SensorModes.Supervisory) {
+									if (_CurrentSensor.SensorMode == SensorModes.IMPACT) {
 										// Supervisory - add Alert/Danger Threshold
 										Chart.Series[2].Points.AddY(0.00);
 										Chart.Series[3].Points.AddY(_CurrentSensor.AlertThreshold);
@@ -197,28 +196,28 @@ namespace GalroRa.ElsaviaComClient.Forms {
 								double yMin;
 								double yMax;
 								SignalProcessing.FindMinMax(Raws, out yMin, out yMax);
-								Axis ChartAxis = Axis.X;
-								if (_CurrentSensor.Axis == Axis.XYZ || _CurrentSensor.Axis == Axis.None) {
+								Axis ChartAxis = Axis.A1S1;
+								if (_CurrentSensor.Axis == Axis.A123_S1 || _CurrentSensor.Axis == Axis.A123_S2) {
 									switch (ChartId) {
 										case ChartInfo.ChartId.Axis2Raw:
-											if (_CurrentSensor.Axis == Axis.XYZ) {
-												ChartAxis = Axis.X;
+											if (_CurrentSensor.Axis == Axis.A123_S1) {
+												ChartAxis = Axis.A1S1;
 											} else {
-												ChartAxis = Axis.Horizontal;
+												ChartAxis = Axis.A1S2;
 											}
 											break;
 										case ChartInfo.ChartId.Axis1Raw:
-											if (_CurrentSensor.Axis == Axis.XYZ) {
-												ChartAxis = Axis.Y;
+											if (_CurrentSensor.Axis == Axis.A123_S1) {
+												ChartAxis = Axis.A2S1;
 											} else {
-												ChartAxis = Axis.Vertical;
+												ChartAxis = Axis.A2S2;
 											}
 											break;
 										case ChartInfo.ChartId.Axis3Raw:
-											if (_CurrentSensor.Axis == Axis.XYZ) {
-												ChartAxis = Axis.Z;
+											if (_CurrentSensor.Axis == Axis.A123_S1) {
+												ChartAxis = Axis.A3S1;
 											} else {
-												ChartAxis = Axis.Axial;
+												ChartAxis = Axis.A3S2;
 											}
 											break;
 									}
@@ -226,7 +225,7 @@ namespace GalroRa.ElsaviaComClient.Forms {
 									ChartAxis = _CurrentSensor.Axis;
 								}
 								int SprvDangerThr = 0;
-								if (_CurrentSensor.SensorMode == SensorModes.Supervisory) {
+								if (_CurrentSensor.SensorMode == SensorModes.IMPACT) {
 									// Supervisory - include the Danger Threshold in the range
 									int SprvAlertThr = SignalProcessing.ConvertGToRaw(_CurrentSensor.AlertThreshold, _CurrentSensor.Sensities[ChartAxis]);
 									SprvDangerThr = SignalProcessing.ConvertGToRaw(_CurrentSensor.DangerThreshold, _CurrentSensor.Sensities[ChartAxis]);
@@ -251,7 +250,7 @@ namespace GalroRa.ElsaviaComClient.Forms {
 							}
 
 							Chart.Series[1].Points.Clear(); // we have no specific trend data, it's all log-data
-							if (_CurrentSensor.SensorMode != SensorModes.Supervisory) {
+							if (_CurrentSensor.SensorMode != SensorModes.IMPACT) {
 								for (int i = 2; i < 7; i++) {
 									Chart.Series[i].Points.Clear();
 									Chart.Series[i].IsVisibleInLegend = false;

@@ -3,9 +3,8 @@ using GalroRa.ElsaviaComClient.Helpers;
 using GalroRa.ElsaviaComDevice;
 using GalroRa.ElsaviaComDevice.Constants;
 using GalroRa.ElsaviaComDevice.Helpers;
-using GalroRa.ElsaviaComDevice.SignalAnalizer;
 using GalroRa.ElsaviaComSignalProcessing;
-using ModbusClient;
+using GalroRa.Modbus;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -186,17 +185,17 @@ namespace GalroRa.ElsaviaComClient.Forms
 
                         if (dataXs.Count > 0)
                         {
-                            var axis = _ctrlSensor.Text == "Sen. #1" ? Axis.Sensor1X : Axis.Sensor0X;
+                            var axis = _ctrlSensor.Text == "Sen. #1" ? Axis.A2S1 : Axis.A2S2;
                             _RawDataBuffer.data[axis] = dataXs;
                         }
                         if (dataYs.Count > 0)
                         {
-                            var axis = _ctrlSensor.Text == "Sen. #1" ? Axis.Sensor1Y : Axis.Sensor0Y;
+                            var axis = _ctrlSensor.Text == "Sen. #1" ? Axis.A1S1 : Axis.A1S2;
                             _RawDataBuffer.data[axis] = dataYs;
                         }
                         if (dataZs.Count > 0)
                         {
-                            var axis = _ctrlSensor.Text == "Sen. #1" ? Axis.Sensor1Z : Axis.Sensor0Z;
+                            var axis = _ctrlSensor.Text == "Sen. #1" ? Axis.A3S1 : Axis.A3S2;
                             _RawDataBuffer.data[axis] = dataZs;
                         }
                         SensorPollInfo spi = (SensorPollInfo)_CurrentSensor.Clone();
