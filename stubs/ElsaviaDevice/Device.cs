@@ -173,7 +173,7 @@ namespace ElsaviaDevice
             if (!uaiib && !u.ImageValid) { u.LoaderBlocked = true; return; }
             u.InLoader = false;
             u.App[2] = 1;
-            if (!uaiib) return;
+            if (!uaiib) { MoveUnit(u); return; }
             u.ImageValid = true;
             uint uidl = BitConverter.ToUInt32(f, s + 28);
             if (uidl != 0xFFFFFFFF) SetSerial(u, uidl);

@@ -88,7 +88,7 @@ namespace ElsaviaDevice
         readonly Device _dev;
         readonly string _path;
         readonly BlockingCollection<byte> _rx = new BlockingCollection<byte>();
-        FileStream _port;
+        FileStream _port, _out;                                                    // one stream a thread: FileStream is not thread-safe
         volatile bool _stop;
 
         public RtuServer(Device dev, string path)
@@ -96,6 +96,7 @@ namespace ElsaviaDevice
             _dev = dev;
             _path = path;
             _port = Open();
+            _out = Open();
             new Thread(Receive) { IsBackground = true, Name = "rtu rx" }.Start();
             new Thread(Serve) { IsBackground = true, Name = "rtu frames" }.Start();
         }
@@ -160,13 +161,13 @@ namespace ElsaviaDevice
             reply.CopyTo(o, 1);
             crc = Device.Crc16(o, 0, o.Length - 2);
             o[o.Length - 2] = (byte)crc; o[o.Length - 1] = (byte)(crc >> 8);
-            try { _port.Write(o, 0, o.Length); _port.Flush(); } catch (Exception ex) { Console.Error.WriteLine("rtu write: " + ex.Message); }
+            try { _out.Write(o, 0, o.Length); _out.Flush(); } catch (Exception ex) { Console.Error.WriteLine("rtu write: " + ex.Message); }
         }
 
         public void Dispose()
         {
             _stop = true;
-            try { _port.Dispose(); } catch (Exception) { }
+            try { _port.Dispose(); _out.Dispose(); } catch (Exception) { }
         }
     }
 }

@@ -267,7 +267,7 @@ namespace ElsaviaCom.Tests.Rs485
                 Click(f, "_btnSetRtu");
                 Assert.Equal(newRtu, Ui.Cfg.ConnSettings.RtuNumber);
                 // the sensor (told by its serial number) restarts with the new RTU in 40368
-                Assert.True(Ui.Wait(() => new[] { rtu, newRtu }.Any(u => Serial(u) == 1000000 + rtu && _stand.Read(u, 40368, 1)[0] == newRtu), 10000));
+                Assert.True(Ui.Wait(() => Serial(newRtu) == 1000000 + rtu && _stand.Read(newRtu, 40368, 1)[0] == newRtu, 10000));
                 var tabs = C<TabControl>(f, "_ctrlMainTabs");                               // a visit to the Communication tab
                 tabs.SelectedIndex = 0;
                 C<TextBox>(f, "_ctrlReadTimeout").Focus();
