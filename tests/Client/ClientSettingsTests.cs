@@ -85,6 +85,64 @@ namespace ElsaviaCom.Tests.Client
             });
         }
 
+        /// <summary>Answers a message box by the button with this text, noting the box's text.</summary>
+        static (Func<Form, bool>, Action<Form>) Noted(List<string> texts, string button) => (OnMessageBox(button).Item1, f =>
+        {
+            texts.Add((string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(f));
+            OnMessageBox(button).Item2(f);
+        });
+
+        [Fact]
+        public void FirFilterSetsAreEditedAndRemovedAndOnesWithoutNameOrCoefficientsAreRefused()
+        {
+            RunSta(() =>
+            {
+                using (var c = new ClientStand(configure: cfg => cfg.FirFilters.Add(new FirFilterInfo { Name = "A", Coefficients = new[] { 1.0 } })))
+                {
+                    var said = new List<string>();
+                    var kept = new List<string>();
+                    double[] edited = null;
+                    int page = -1;
+                    Action<FormFilters, string, string> save = (f, name, coefficients) =>
+                    {
+                        Find<TextBox>(f, "_ctrlFilterName").Text = name;
+                        Find<TextBox>(f, "_ctrlFilterCoefficients").Text = coefficients;
+                        Click(f, "_btnSaveFilter");
+                    };
+                    Answer(() => c.Get<ToolStripButton>("toolStripFilterSignal").PerformClick(),
+                        On<FormOptions>(f => { page = Find<TabControl>(f, "_ctrlTabs").SelectedIndex; Click(f, "btnEditFilters"); }),
+                        On<FormFilters>(f => { Find<ListBox>(f, "_ctrlFilter").SelectedIndex = 0; save(f, "", "1"); }),    // <New Filter>
+                        Noted(said, "OK"),
+                        On<FormFilters>(f => save(f, "N", "")),
+                        Noted(said, "OK"),
+                        On<FormFilters>(f =>
+                        {
+                            kept.AddRange(c.Cfg.FirFilters.Select(i => i.Name));
+                            Find<ListBox>(f, "_ctrlFilter").SelectedItem = "A";
+                            save(f, "B", "0.5\n0.5");      // lines as typed into Mono's TextBox
+                        }),
+                        Noted(said, "OK"),
+                        On<FormFilters>(f =>
+                        {
+                            edited = c.Cfg.GetFilterByName("B").Coefficients;
+                            Find<ListBox>(f, "_ctrlFilter").SelectedItem = "B";
+                            Click(f, "_btnDeleteFilter");
+                        }),
+                        Noted(said, "Yes"),
+                        On<FormFilters>(f => Click(f, "_btnOK")),       // "Exit"
+                        On<FormOptions>(f => Click(f, "button2")));    // Cancel
+                    Assert.Equal(1, page);          // the Filtering page
+                    Assert.Equal(new[] { "Name is required", "You must eneter some Coefficients.", "FIR Filter [B] was updated.",
+                        "FIR Filter [B] will be deleted.\nAre you sure?" }, said);
+                    Assert.Equal(new[] { "A" }, kept);
+                    Assert.Equal(new[] { 0.5, 0.5 }, edited);
+
+                    c.Restart();
+                    Assert.Empty(c.Cfg.FirFilters);
+                }
+            });
+        }
+
         [Fact]
         public void DisplaySwitchesDisplacementRawModeAndUnits()
         {

@@ -159,7 +159,7 @@ namespace GalroRa.ElsaviaComClient.Forms
 
         private Double[] StringToArray(String coeffText)
         {
-            String[] coeffStrArr = coeffText.Split(new String[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            String[] coeffStrArr = coeffText.Split(new String[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
             List<Double> coeffList = new List<Double>();
 
             for (int i = 0; i < coeffStrArr.Length; i++)
