@@ -28,6 +28,11 @@ namespace ElsaviaCom.Tests.Client
                 {
                     Assert.StartsWith("ELSAVIA-COM Client - ver. 1.0.0.0", c.Form.Text);
                     Assert.Equal("Disconnected", c.Get<ToolStripStatusLabel>("_ctrlStatus").Text);
+                    ClientStand.Answer(() => c.Get<ToolStripButton>("toolStripConnect").PerformClick(),
+                        ClientStand.On<FormConnect>(f => { ClientStand.Find<ComboBox>(f, "_ctrlIPAddress").Text = ""; ClientStand.Click(f, "_btnOK"); }),
+                        ClientStand.OnMessageBox("OK"),
+                        ClientStand.On<FormConnect>(f => ClientStand.Click(f, "_btnCancel")));   // the refused entry left the dialog open
+                    Assert.Null(c.Device);
                     c.Connect();
                     Assert.Equal("TriVibe", c.Get<Label>("ctrlDeviceType").Text);
                     Assert.Equal("01000002", c.Get<Label>("ctrlSerialNumber").Text);
@@ -152,6 +157,32 @@ namespace ElsaviaCom.Tests.Client
                     Assert.Equal("200", c.Get<ComboBox>("_ctrlFmax").SelectedItem);
                     Assert.Equal("0.5", c.Get<ComboBox>("_ctrlFres").SelectedItem);
                     Assert.True(ClientStand.WaitFor(() => (c.Sensor.App[36] << 16 | c.Sensor.App[37]) == 1024 && c.Sensor.App[35] == 2000, 15000));
+                }
+            });
+        }
+
+        [Fact]
+        public void FmaxWhoseFresRowBeginsWithZeroListsItsFresAndIsPolled()
+        {
+            ClientStand.RunSta(() =>
+            {
+                using (var c = new ClientStand())
+                {
+                    c.Connect();
+                    c.Get<ComboBox>("_ctrlFmax").SelectedItem = "5000";
+                    Assert.Equal(new[] { "0.195", "0.391", "0.781", "1.563", "3.125" }, c.Get<ComboBox>("_ctrlFres").Items.Cast<string>());
+                    Assert.True(ClientStand.WaitFor(() => (c.Sensor.App[36] << 16 | c.Sensor.App[37]) == 32768 && c.Sensor.App[35] == 2560, 20000),
+                        $"40036-38 = {c.Sensor.App[35]} {c.Sensor.App[36]} {c.Sensor.App[37]}");
+
+                    string samples = null;
+                    ClientStand.Answer(() => c.Get<Button>("_btnFFTSettings").PerformClick(), ClientStand.On<FormFFtsettings>(f =>
+                    {
+                        ClientStand.Find<ComboBox>(f, "_ctrlFmax").SelectedItem = "10000";
+                        samples = ClientStand.Find<Label>(f, "_lbSamples").Text;
+                        ClientStand.Click(f, "_btnOK");
+                    }));
+                    Assert.Equal("Samples: 32768, Time: 1280 ms", samples);
+                    Assert.Equal("0.391", c.Get<ComboBox>("_ctrlFres").SelectedItem);
                 }
             });
         }

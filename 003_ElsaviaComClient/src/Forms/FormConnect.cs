@@ -35,7 +35,7 @@ namespace GalroRa.ElsaviaComClient.Forms
             _ctrlSerialPort = new ComboBox { Name = "_ctrlSerialPort", Location = new Point(110, 90), Width = 120 };
             _ctrlBaudRate = new ComboBox { Name = "_ctrlBaudRate", Location = new Point(240, 90), Width = 75 };
             _ctrlRtu = new NumericUpDown { Name = "_ctrlRtu", Location = new Point(110, 126), Width = 60, Minimum = 1, Maximum = 247 };
-            _btnOK = new Button { Name = "_btnOK", Text = "Connect", DialogResult = DialogResult.OK, Location = new Point(154, 164) };
+            _btnOK = new Button { Name = "_btnOK", Text = "Connect", Location = new Point(154, 164) };
             _btnCancel = new Button { Name = "_btnCancel", Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(240, 164) };
             Controls.AddRange(new Control[] {
                 _ctrlTcp, new Label { Text = "Address / port:", AutoSize = true, Location = new Point(28, 37) }, _ctrlIPAddress, _ctrlTcpPort,
@@ -83,7 +83,6 @@ namespace GalroRa.ElsaviaComClient.Forms
                 !_ctrlTcp.Checked && (_ctrlSerialPort.Text.Trim().Length == 0 || !int.TryParse(_ctrlBaudRate.Text, out baudRate)))
             {
                 MessageBox.Show("Please enter the device address or the serial port and baud rate.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                DialogResult = DialogResult.None;
                 return;
             }
 
@@ -99,6 +98,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                 ConnSettings.SerialPortName = _ctrlSerialPort.Text.Trim();
                 ConnSettings.SerialBaudRate = int.Parse(_ctrlBaudRate.Text);
             }
+            DialogResult = DialogResult.OK;
         }
     }
 }

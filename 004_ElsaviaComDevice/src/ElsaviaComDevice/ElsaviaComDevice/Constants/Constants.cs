@@ -83,7 +83,7 @@ namespace GalroRa.ElsaviaComDevice.Constants
             for (i = index * 9; i < (index * 9) + 9; i++)
             {
                 if (fres_arr[i] == 0)
-                    break;
+                    continue;
                 if (System.Math.Abs(fres_arr[i] - _fres) <= 0.0001)
                 {
                     _samples = samples_arr[i];
@@ -101,9 +101,10 @@ namespace GalroRa.ElsaviaComDevice.Constants
             int index = System.Array.IndexOf(fmax_arr, fmax);
 
             List<double> L = new List<double>();
-            for (int i = index * 9; (fres_arr[i] != 0) && (i < (index + 1) * 9); i++)
+            for (int i = index * 9; i < (index + 1) * 9; i++)
             {
-                L.Add(fres_arr[i]);
+                if (fres_arr[i] != 0)
+                    L.Add(fres_arr[i]);
             }
             return L;
         }
