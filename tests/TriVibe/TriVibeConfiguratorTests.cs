@@ -48,6 +48,18 @@ namespace TriVibeTests
         }
 
         [Fact]
+        public void LiveData_InMetric_IsShownInTheLimitsUnits()
+        {
+            using (var s = new Stand())
+            {
+                Stand.Write(s.Tcp, 253, 40313, Block(1, 1, -Off, 0.2f, Off, 0));
+                Stand.Write(s.Tcp, 253, 40343, Block(4, 4, -Off, 60f, Off, 1f));
+                Stand.Write(s.Tcp, 252, 40043, 0x8, 0x1000);                        // relay 1: Axis1 Velocity High, Temperature High
+                s.Run("LiveMetric");
+            }
+        }
+
+        [Fact]
         public void Relays_AddAndDeleteConditions_StartupDelay_And4To20mAOutput()
         {
             using (var s = new Stand())

@@ -102,6 +102,26 @@ namespace TriVibeTests
             WaitStatus("Auto save completed. Write successful");
         }
 
+        static void LiveMetric()
+        {
+            SelectPortAndConnect();
+            Click(F<Button>(Main, "_btnConfigAlarmInfo"));
+            Form ai = WaitForm("FormAlarmInfo");
+            Do(() => F<ComboBox>(ai, "_ctrlUnits").SelectedIndex = 1);             // Metric
+            Click(F<Button>(ai, "_btnSave"));
+            WaitClosed(ai);
+            var lv = F<ListView>(Main, "_ctrlAlarmConditionsForRelay1");
+            Func<string, string> live = text => Do(() => lv.Items.Cast<ListViewItem>().Single(i => i.Text == text).SubItems[2].Text);
+            string t = null, v = null;
+            // the stand-in: 23.5 °C, axis 1 velocity 1.6-2.4 mm/s; shown in the limits' units
+            try
+            {
+                Stand.Wait(() => (t = live("Temperature High (Alert)")).EndsWith(" °F") && float.Parse(t.Split(' ')[0]) > 70
+                    && (v = live("Axis1 Velocity High (Alert)")).EndsWith(" ips (RMS)") && float.Parse(v.Split(' ')[0]) < 0.1, 10000, "");
+            }
+            catch (TimeoutException) { throw new Exception("live data not in °F and ips: " + t + ", " + v); }
+        }
+
         static void Relays()
         {
             SelectPortAndConnect();

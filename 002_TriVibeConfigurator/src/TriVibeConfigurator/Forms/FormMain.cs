@@ -1388,22 +1388,20 @@ namespace TriVibeConfigurator
                         break;
                 }
 
-                if (Program.Cfg.Units == Units.English)
+                // Limits and their units are always English (ips, g, °F)
+                switch (aci.AlarmType)
                 {
-                    switch (aci.AlarmType)
-                    {
-                        case AlarmType.Acceleration:
-                            val = (float) Converter.ConvertAcceleration(val, Units.English);
-                            break;
+                    case AlarmType.Acceleration:
+                        val = (float) Converter.ConvertAcceleration(val, Units.English);
+                        break;
 
-                        case AlarmType.Velocity:
-                            val = (float) Converter.ConvertVelocity(val, Units.English);
-                            break;
+                    case AlarmType.Velocity:
+                        val = (float) Converter.ConvertVelocity(val, Units.English);
+                        break;
 
-                        case AlarmType.Temperature:
-                            val = (float) Converter.ConverTemperature(val, Units.English);
-                            break;
-                    }
+                    case AlarmType.Temperature:
+                        val = (float) Converter.ConverTemperature(val, Units.English);
+                        break;
                 }
 
                 if (formatOutput != null)
