@@ -257,13 +257,13 @@ namespace ElsaviaDevice
             if (time == 0 || n == 0 || n > 262144) { u.Samples = null; return; }
             int single = code == 1 || code == 8 || code == 0xB ? 0 : code == 2 || code == 7 || code == 0xA ? 1 : code == 3 || code == 9 || code == 0xC ? 2 : -1;
             int[] axes = AirVibe && single >= 0 ? new[] { single } : new[] { 0, 1, 2 };
-            double rate = n * 1000.0 / time;
+            double rate = AirVibe ? 20000 : n * 1000.0 / time;                  // an AirVibe samples at 20 kHz
             u.Samples = new ushort[n * axes.Length];
             for (int k = 0; k < axes.Length; k++)
                 for (int i = 0; i < n; i++)
                 {
-                    double y = 32768 + AxisAmp[axes[k]] * Math.Sin(2 * Math.PI * AxisHz[axes[k]] * i / rate) + _rnd.Next(-40, 41);
-                    u.Samples[k * n + i] = (ushort)Math.Max(0, Math.Min(65535, y));
+                    double y = (AirVibe ? 0 : 32768) + AxisAmp[axes[k]] * Math.Sin(2 * Math.PI * AxisHz[axes[k]] * i / rate) + _rnd.Next(-40, 41);
+                    u.Samples[k * n + i] = AirVibe ? (ushort)(short)y : (ushort)Math.Max(0, Math.Min(65535, y));   // AirVibe: signed milli-g
                 }
             u.Cursor = 0;
             u.CaptureReadyAt = DateTime.Now.AddMilliseconds(Math.Min(time, 2000));

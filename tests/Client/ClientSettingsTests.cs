@@ -277,6 +277,18 @@ namespace ElsaviaCom.Tests.Client
 
                     c.Get<ComboBox>("_ctrlSamples").SelectedItem = "2048";
                     Assert.True(WaitFor(() => (c.Sensor.App[36] << 16 | c.Sensor.App[37]) == 2048, 15000));
+
+                    // signed milli-g at 20 kHz: the raw chart shows the stand-in's 4 g sine around 0 (in g), the FFT its 100 Hz
+                    c.Get<TabControl>("_ctrlTabs").SelectedTab = c.Get<TabPage>("_ctrlTabRawData");
+                    var rawChart = ChartOn(c, "_ctrlTabRawData", "Axis1Raw");
+                    Assert.True(WaitFor(() => rawChart.Series[0].Points.Count == 2048));
+                    var raw = rawChart.Series[0].Points.Select(p => p.YValues[0]).ToList();
+                    Assert.InRange(raw.Min(), -4.1, -3.9);
+                    Assert.InRange(raw.Max(), 3.9, 4.1);
+                    c.Get<TabControl>("_ctrlTabs").SelectedTab = c.Get<TabPage>("_ctrlTabFftData");
+                    var fft = ChartOn(c, "_ctrlTabFftData", "XFftAccel").Series[0];
+                    Assert.True(WaitFor(() => fft.Points.Count > 100));
+                    Assert.InRange(double.Parse(fft.Points.OrderByDescending(p => p.YValues[0]).First().AxisLabel), 90, 110);      // bins of 20000 / 2048 Hz
                 }
             });
         }
