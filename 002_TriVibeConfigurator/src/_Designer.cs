@@ -272,7 +272,7 @@ namespace TriVibeConfigurator
             this._ctrlStartupDelay1.Text = "1";
             this._ctrlStartupDelay1.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this._ctrlStartupDelay1.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.IntValTextBox_OnKeyPress);
-            this._ctrlStartupDelay1.Leave += new System.EventHandler(this.StartupDelay_OnLeave);
+            this._ctrlStartupDelay1.Validated += new System.EventHandler(this.StartupDelay_OnLeave);
             this._ctrlStartupDelay1.Validating += new System.ComponentModel.CancelEventHandler(this.StartupDelay_OnValidating);
             // 
             // label1
@@ -370,7 +370,7 @@ namespace TriVibeConfigurator
             this._ctrlStartupDelay2.Text = "1";
             this._ctrlStartupDelay2.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this._ctrlStartupDelay2.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.IntValTextBox_OnKeyPress);
-            this._ctrlStartupDelay2.Leave += new System.EventHandler(this.StartupDelay_OnLeave);
+            this._ctrlStartupDelay2.Validated += new System.EventHandler(this.StartupDelay_OnLeave);
             this._ctrlStartupDelay2.Validating += new System.ComponentModel.CancelEventHandler(this.StartupDelay_OnValidating);
             // 
             // label8

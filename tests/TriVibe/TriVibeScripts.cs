@@ -143,9 +143,17 @@ namespace TriVibeTests
             WaitIdle();
             Expect(Do(() => lv1.Items.Count) == 0, "condition removed from the list");
 
-            var delay2 = F<TextBox>(Main, "_ctrlStartupDelay2");
-            Post(() => { delay2.Text = "45"; Raise(delay2, "OnLeave"); });
-            WaitRegs(252, 40045, 45);
+            var delay1 = F<TextBox>(Main, "_ctrlStartupDelay1");
+            foreach (string refused in new[] { "", "700" })
+            {
+                Tab(delay1, refused);
+                Answer(DialogResult.OK, "Startup Delay should be integer value between 1 and 600.");
+                Thread.Sleep(1000);
+                Expect(FindForm(f => f.GetType().Name == "MessageBoxForm", true) == null, "refusal shown once");
+                WaitRegs(252, 40041, 1);
+            }
+            Tab(delay1, "45");
+            WaitRegs(252, 40041, 45);
             WaitIdle();
 
             var adc = F<CheckBox>(Main, "_ctrlUseAdcOutput");
@@ -327,6 +335,13 @@ namespace TriVibeTests
         {
             Stand.Wait(() => Do(() => b.Enabled && b.Visible), 20000, b.Name + " enabled");   // PerformClick skips a disabled button
             Post(() => b.PerformClick());
+        }
+
+        /// <summary>Types into a box that has the focus, then moves on with Tab.</summary>
+        static void Tab(TextBox box, string text)
+        {
+            Do(() => box.Focus());
+            Post(() => { box.Text = text; Main.SelectNextControl(box, true, true, true, true); });
         }
 
         static void Raise(Control c, string onEvent) { typeof(Control).GetMethod(onEvent, Any).Invoke(c, new object[] { EventArgs.Empty }); }
