@@ -95,6 +95,8 @@ namespace GalroRa.Modbus
             Parity parity = _ComPort.Parity;
             int databits = _ComPort.DataBits;
             StopBits stopbits = _ComPort.StopBits;
+            int readtimeout = _ComPort.ReadTimeout;
+            int writetimeout = _ComPort.WriteTimeout;
             try
             {
                 if (_ComPort != null)
@@ -106,6 +108,8 @@ namespace GalroRa.Modbus
             }
             catch { }
             _ComPort = new SerialPort(portname, baudrate, parity, databits, stopbits);
+            _ComPort.ReadTimeout = readtimeout;
+            _ComPort.WriteTimeout = writetimeout;
             _ComPort.Open();
         }
         /// <summary>
@@ -294,7 +298,7 @@ namespace GalroRa.Modbus
         public async System.Threading.Tasks.Task<float> ReadRegisterAsync(int RegAddr,  FloatValueFormat Format,System.Threading.CancellationToken cancellationToken, bool digits6 = false)
         {
             ModbusCmdData CmdData = ModbusCore.BuildBatchReadRequestData(_DeviceId, RegAddr, 2, digits6);
-            await SendRequestAndGetReplyAsync(CmdData).ConfigureAwait(false);
+            await SendRequestAndGetReplyAsync(CmdData, cancellationToken).ConfigureAwait(false);
             ModbusCore.ParseReply(CmdData);
             uint IntVal = (uint)(CmdData.ReadBatchValues[0] << 16 | (CmdData.ReadBatchValues[1] & 0xFFFF));
             return FloatCast.Int2Float(IntVal, Format);
@@ -374,7 +378,7 @@ namespace GalroRa.Modbus
         {
             List<Single> Values = new List<Single>();
             ModbusCmdData CmdData = ModbusCore.BuildBatchReadRequestData(_DeviceId, RegStartAddr, Count * 2, digits6);
-            await SendRequestAndGetReplyAsync(CmdData).ConfigureAwait(false);
+            await SendRequestAndGetReplyAsync(CmdData, cancellationToken).ConfigureAwait(false);
             ModbusCore.ParseReply(CmdData);
             for (int i = 0; i < CmdData.ReadBatchValues.Count; i += 2)
             {
@@ -485,7 +489,7 @@ namespace GalroRa.Modbus
         public async System.Threading.Tasks.Task WriteRegisterAsync(int RegAddr,  int Value, System.Threading.CancellationToken cancellationToken, bool digits6 = false)
         {
             ModbusCmdData CmdData = ModbusCore.BuildWriteRequestData(_DeviceId, RegAddr, Value, digits6);
-            await SendRequestAndGetReplyAsync(CmdData).ConfigureAwait(false);
+            await SendRequestAndGetReplyAsync(CmdData, cancellationToken).ConfigureAwait(false);
         }
         public async System.Threading.Tasks.Task WriteBatchRegisterAsync(int RegStartAddr, List<int> Values, bool digits6 = false)
         {
@@ -497,14 +501,14 @@ namespace GalroRa.Modbus
             if (BatchWriteSupport)
             {
                 ModbusCmdData CmdData = ModbusCore.BuildBatchWriteRequestData(_DeviceId, RegStartAddr, Values, digits6);
-                await SendRequestAndGetReplyAsync(CmdData).ConfigureAwait(false);
+                await SendRequestAndGetReplyAsync(CmdData, cancellationToken).ConfigureAwait(false);
             }
             else
             {
                 foreach (int Value in Values)
                 {
                     ModbusCmdData CmdData = ModbusCore.BuildWriteRequestData(_DeviceId, RegStartAddr++, Value, digits6);
-                    await SendRequestAndGetReplyAsync(CmdData).ConfigureAwait(false);
+                    await SendRequestAndGetReplyAsync(CmdData, cancellationToken).ConfigureAwait(false);
                 }
             }
         }
@@ -520,14 +524,14 @@ namespace GalroRa.Modbus
             if (BatchWriteSupport)
             {     
                 ModbusCmdData CmdData = ModbusCore.BuildBatchWriteRequestData(_DeviceId, RegAddr, Values,digits6);
-                await SendRequestAndGetReplyAsync(CmdData).ConfigureAwait(false);
+                await SendRequestAndGetReplyAsync(CmdData, cancellationToken).ConfigureAwait(false);
             }
             else
             {
                 foreach (int Val in Values)
                 {
                     ModbusCmdData CmdData = ModbusCore.BuildWriteRequestData(_DeviceId, RegAddr++, Val, digits6);
-                    await SendRequestAndGetReplyAsync(CmdData).ConfigureAwait(false);
+                    await SendRequestAndGetReplyAsync(CmdData, cancellationToken).ConfigureAwait(false);
                 }
             }
         }
@@ -549,14 +553,14 @@ namespace GalroRa.Modbus
             if (BatchWriteSupport)
             {
                 ModbusCmdData CmdData = ModbusCore.BuildBatchWriteRequestData(_DeviceId, RegStartAddr, ValuesToWrite,digits6);
-                await SendRequestAndGetReplyAsync(CmdData).ConfigureAwait(false);
+                await SendRequestAndGetReplyAsync(CmdData, cancellationToken).ConfigureAwait(false);
             }
             else
             {
                 foreach (int Val in ValuesToWrite)
                 {
                     ModbusCmdData CmdData = ModbusCore.BuildWriteRequestData(_DeviceId, RegStartAddr++, Val, digits6);
-                    await SendRequestAndGetReplyAsync(CmdData).ConfigureAwait(false);
+                    await SendRequestAndGetReplyAsync(CmdData, cancellationToken).ConfigureAwait(false);
                 }
             }
         }
