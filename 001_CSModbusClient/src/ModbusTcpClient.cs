@@ -175,13 +175,15 @@ namespace GalroRa.Modbus
 			}
 			catch (SocketException e)
 			{
-				_Client.Disconnect(true);
+				if (_Client.Connected)
+					_Client.Disconnect(true);
 				_Client.Close();
 				throw e;
 			}
 			catch (TimeoutException)
 			{
-				_Client.Disconnect(true);
+				if (_Client.Connected)
+					_Client.Disconnect(true);
 				_Client.Close();
 				throw new InvalidOperationException("Socket was not connected by timeout.");
 			}
@@ -951,7 +953,11 @@ namespace GalroRa.Modbus
 				var TimeoutTask = Task.Delay(this._Client.ReceiveTimeout, cancellationToken);
 				if (ReadTask == await Task.WhenAny(ReadTask, TimeoutTask).ConfigureAwait(true))
 					BytesReceived = await ReadTask;
-				else BytesReceived = 0;
+				else
+				{
+					this._Client.Close();
+					BytesReceived = 0;
+				}
 				if (Offset + BytesReceived == ReplyFrameLen)
 					break;
 				if (BytesReceived <= 0)
