@@ -155,6 +155,16 @@ namespace TriVibeTests
             Tab(delay1, "45");
             WaitRegs(252, 40041, 45);
             WaitIdle();
+            // disconnected, a new delay is written once the offer to connect is taken, and the program goes on connected
+            Click(F<Button>(Main, "_btnConnect"));
+            WaitStatus("Disconnected");
+            Thread.Sleep(2000);                                                     // the live-data thread ends within its 1 s cycle
+            Tab(delay1, "33");
+            Answer(DialogResult.Yes, "Connect to sensor and program the new settings?");
+            WaitRegs(252, 40041, 33);
+            WaitStatus("Auto save completed. Write successful");
+            Expect(Do(() => F<Label>(Main, "_ctrlTriVibeRevision").Text) == "1.05", "TriVibe revision after connecting");
+            WaitIdle();
 
             var adc = F<CheckBox>(Main, "_ctrlUseAdcOutput");
             Expect(Do(() => adc.Checked), "4-20mA output read as on");

@@ -71,7 +71,9 @@ namespace TriVibeConfigurator
 
             _ctrlStartupDelay1.Text = Program.Cfg.RelayConfig[0].StartupDelay.ToString();
             _ctrlStartupDelay2.Text = Program.Cfg.RelayConfig[1].StartupDelay.ToString();
+            _SupressGuiEvents = true;
             _ctrlUseAdcOutput.Checked = Program.Cfg.UseAdcOutput;
+            _SupressGuiEvents = false;
             _ctrl20mALevel.Text = Program.Cfg.Level20mA.ToString();
 
             SetAlarmConditionListForRelay(RelayConfig.Relay1);
@@ -420,7 +422,7 @@ namespace TriVibeConfigurator
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Information);
             }
-            EnableProgramButton(true);
+            EnableProgramButton(!WriteError);
         }
 
         private void ShowMsgBoxOnMainThread(String msg, String title, MessageBoxButtons btn, MessageBoxIcon icon)
@@ -717,9 +719,10 @@ namespace TriVibeConfigurator
             {
                 if (_SerialPort != null)
                 {
-                    if (_SerialPort.PortName != _ctrlPortList.Text)
+                    if ((_SerialPort.PortName != _ctrlPortList.Text) ||
+                        ((_SerialPort.Handshake == Handshake.RequestToSend) != Program.Cfg.UseRTSHandshake))
                     {
-                        // user changed COM port
+                        // user changed COM port or handshake
                         // destroy old object
                         if (_SerialPort.IsOpen)
                         {
@@ -777,6 +780,7 @@ namespace TriVibeConfigurator
         private void AutoSave()
         {
             UpdateTriVibeConfigFromControls();
+            bool JustConnected = false;
 
             if (IsConnected == false)
             {
@@ -787,13 +791,14 @@ namespace TriVibeConfigurator
                 }
 
                 // Try connect
-                Connect();
+                ConnectDevice();
 
                 // correct connection for sync
                 if (IsConnected == false)
                 {
                     return;
                 }
+                JustConnected = true;
             }
 
 
@@ -806,6 +811,11 @@ namespace TriVibeConfigurator
                 SetMasterModeOnTriVibe();
                 WriteTriVibeConfig();
                 WriteElsaviaDbConfig();
+                if (JustConnected)
+                {
+                    ReadTriVibeFirmwareRevision();
+                    ReadElsaviaDbFirmwareRevision();
+                }
                 UnsetMasterModeOnTriVibe();
                 ResumePolling();
                 SetStatus("Auto save completed. Write successful");
@@ -825,7 +835,12 @@ namespace TriVibeConfigurator
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Error);
             }
-            EnableProgramButton(true);            
+            EnableProgramButton(!WriteError);
+            if (JustConnected && (WriteError == false))
+            {
+                SetRevisionControls();
+                StartPolling();
+            }
         }
 
         private void SetMasterModeOnTriVibe()
@@ -1469,14 +1484,25 @@ namespace TriVibeConfigurator
         private void UpdateTriVibeConfigFromControls()
         {
             // Other parameters
-            Program.Cfg.Level20mA = Single.Parse(_ctrl20mALevel.Text);
+            Single Level20mA;
+            if (Single.TryParse(_ctrl20mALevel.Text, out Level20mA))
+            {
+                Program.Cfg.Level20mA = Level20mA;
+            }
             Program.Cfg.UseAdcOutput = _ctrlUseAdcOutput.Checked;
 
             // Relays configuration
-            Program.Cfg.RelayConfig[RelayConfig.Relay1].StartupDelay = Int32.Parse(_ctrlStartupDelay1.Text);
+            Int32 StartupDelay;
+            if (Int32.TryParse(_ctrlStartupDelay1.Text, out StartupDelay))
+            {
+                Program.Cfg.RelayConfig[RelayConfig.Relay1].StartupDelay = StartupDelay;
+            }
             Program.Cfg.RelayConfig[RelayConfig.Relay1].AlarmCondition = GetAlarmConditionsFromList(RelayConfig.Relay1);
 
-            Program.Cfg.RelayConfig[RelayConfig.Relay2].StartupDelay = Int32.Parse(_ctrlStartupDelay2.Text);
+            if (Int32.TryParse(_ctrlStartupDelay2.Text, out StartupDelay))
+            {
+                Program.Cfg.RelayConfig[RelayConfig.Relay2].StartupDelay = StartupDelay;
+            }
             Program.Cfg.RelayConfig[RelayConfig.Relay2].AlarmCondition = GetAlarmConditionsFromList(RelayConfig.Relay2);                    
         }
 
