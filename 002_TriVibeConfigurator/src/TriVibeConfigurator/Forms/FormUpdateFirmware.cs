@@ -191,7 +191,7 @@ namespace TriVibeConfigurator.Forms
 						if (TargetDevice == Device.ElsaviaDbSensor && _ModbusClient != null && _ModbusClient.Connected)
 						{
 							// Release Master Mode on TriVibe
-							UnsetMasterModeOnTriVibe();
+							try { UnsetMasterModeOnTriVibe(); } catch { /* Ignore */ }
 						}
 						// Release Modbus Client
 						ReleaseModbusClient();
