@@ -240,6 +240,7 @@ namespace TriVibeConfigurator
                 TextBox ctrlHigh = this.GetAlarmLimitCtrl(param.AlarmSrc, AlarmLimit.High);
                 TextBox ctrlHighHigh = this.GetAlarmLimitCtrl(param.AlarmSrc, AlarmLimit.HighHigh);
                 TextBox ctrlHysteresis = this.GetAlarmLimitCtrl(param.AlarmSrc, AlarmLimit.Hysteresis);
+                float parsed;
                 if (ctrlType == null)
                 {
                     param.Type = 0;
@@ -261,7 +262,7 @@ namespace TriVibeConfigurator
                 }
                 else
                 {
-                    param.Low = float.Parse(ctrlLow.Text);
+                    param.Low = float.TryParse(ctrlLow.Text, out parsed) ? parsed : Config.InvalidAlarmValueLow;
                 }
                 if (ctrlHigh.Text == string.Empty)
                 {
@@ -269,7 +270,7 @@ namespace TriVibeConfigurator
                 }
                 else
                 {
-                    param.High = float.Parse(ctrlHigh.Text);
+                    param.High = float.TryParse(ctrlHigh.Text, out parsed) ? parsed : Config.InvalidAlarmValueHigh;
                 }
                 if (ctrlHighHigh.Text == string.Empty)
                 {
@@ -277,7 +278,7 @@ namespace TriVibeConfigurator
                 }
                 else
                 {
-                    param.HighHigh = float.Parse(ctrlHighHigh.Text);
+                    param.HighHigh = float.TryParse(ctrlHighHigh.Text, out parsed) ? parsed : Config.InvalidAlarmValueHighHigh;
                 }
                 if (ctrlHysteresis.Text == string.Empty)
                 {
@@ -285,7 +286,7 @@ namespace TriVibeConfigurator
                 }
                 else
                 {
-                    param.Hysteresis = float.Parse(ctrlHysteresis.Text);
+                    param.Hysteresis = float.TryParse(ctrlHysteresis.Text, out parsed) ? parsed : 0f;
                 }
                 if (u == Units.Metric)
                 {
@@ -584,7 +585,11 @@ namespace TriVibeConfigurator
                     }
                     else
                     {
-                        low = float.Parse(ctrlLow.Text);
+                        if (float.TryParse(ctrlLow.Text, out low) == false)
+                        {
+                            MessageBox.Show("Please enter a valid number in each value field for the selected alarm", "Validation Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            return false;
+                        }
                     }
                     float high;
                     if (ctrlHigh.Text == string.Empty)
@@ -593,7 +598,11 @@ namespace TriVibeConfigurator
                     }
                     else
                     {
-                        high = float.Parse(ctrlHigh.Text);
+                        if (float.TryParse(ctrlHigh.Text, out high) == false)
+                        {
+                            MessageBox.Show("Please enter a valid number in each value field for the selected alarm", "Validation Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            return false;
+                        }
                     }
                     float highHigh;
                     if (ctrlHighHigh.Text == string.Empty)
@@ -602,7 +611,11 @@ namespace TriVibeConfigurator
                     }
                     else
                     {
-                        highHigh = float.Parse(ctrlHighHigh.Text);
+                        if (float.TryParse(ctrlHighHigh.Text, out highHigh) == false)
+                        {
+                            MessageBox.Show("Please enter a valid number in each value field for the selected alarm", "Validation Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            return false;
+                        }
                     }
                     float hysteresis;
                     if (ctrlHysteresis.Text == string.Empty)
@@ -611,7 +624,11 @@ namespace TriVibeConfigurator
                     }
                     else
                     {
-                        hysteresis = float.Parse(ctrlHysteresis.Text);
+                        if (float.TryParse(ctrlHysteresis.Text, out hysteresis) == false)
+                        {
+                            MessageBox.Show("Please enter a valid number in each value field for the selected alarm", "Validation Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            return false;
+                        }
                     }
                     if ((low < 0f && low != Config.InvalidAlarmValueLow) || high < 0f || highHigh < 0f || hysteresis < 0f)
                     {
