@@ -90,6 +90,7 @@ namespace GalroRa.ElsaviaComClient.Forms
             }
 
             _Cfg.FirFilters.RemoveAll((o) => { return o.Name == _Name; });
+            _FilterIndex = -1;
             _Cfg.Save();
             UpdateFirFiltersList();
         }
@@ -122,6 +123,7 @@ namespace GalroRa.ElsaviaComClient.Forms
             {
                 FirFilterInfo info = new FirFilterInfo { Name = _ctrlFilterName.Text, Coefficients = coeffArr };
                 _Cfg.FirFilters.Add(info);
+                _FilterIndex = _Cfg.FirFilters.Count - 1;
                 
                 MessageBox.Show("New FIR Filter [" + info.Name + "] was added.",
                     _Cfg.Title, MessageBoxButtons.OK, MessageBoxIcon.Information); 
