@@ -168,6 +168,10 @@ namespace ElsaviaCom.Tests.Client
                     Assert.Equal(Units.Metric, c.Cfg.Units);
                     Assert.Equal("mm/ss RMS", c.Get<Label>("_ctrlXAccelLabel").Text);
                     Assert.InRange(double.Parse(c.Get<TextBox>("_ctrlTemperature").Text), 22.5, 24.5);    // °C
+                    double metric = double.Parse(c.Get<Label>("_ctrlXAccel").Text);                          // mm/s², from the last poll's g
+                    Assert.True(metric > 100, "acceleration in mm/ss: " + metric);
+                    c.Get<ToolStripMenuItem>("englishUnitsToolStripMenuItem").PerformClick();
+                    Assert.InRange(double.Parse(c.Get<Label>("_ctrlXAccel").Text), metric / 9806.65 * 0.99, metric / 9806.65 * 1.01);
                 }
             });
         }

@@ -246,7 +246,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                 UpdateTemperatureValueOnForm(t);
             }
 
-            if (_Cfg.Units == Units.Metric && _VibrationAndTempValues.IsAVDValid)
+            if (_VibrationAndTempValues.IsAVDValid)
             {
                 foreach (var axis in axises)
                 {
@@ -254,9 +254,12 @@ namespace GalroRa.ElsaviaComClient.Forms
                     var velocity     = _VibrationAndTempValues.Velocity[axis];
                     var displacement = _VibrationAndTempValues.Displacement[axis];
 
-                    acceleration = Converter.ConvertAcceleration(acceleration, _Cfg.Units);
-                    velocity = Converter.ConvertVelocity(velocity, _Cfg.Units);
-                    displacement = Converter.ConvertDisplacement(displacement, _Cfg.Units);
+                    if (_Cfg.Units == Units.Metric)
+                    {
+                        acceleration = Converter.ConvertAcceleration(acceleration, _Cfg.Units);
+                        velocity = Converter.ConvertVelocity(velocity, _Cfg.Units);
+                        displacement = Converter.ConvertDisplacement(displacement, _Cfg.Units);
+                    }
 
                     UpdateSignalValuesOnForm(axis, acceleration, velocity, displacement);
                 }
@@ -608,8 +611,6 @@ namespace GalroRa.ElsaviaComClient.Forms
 
             if (_ElsaviaComDevice != null)
             {
-                _ElsaviaComDevice.SensorToPoll = si;
-
                 ChangeElsaviaComDeviceSensorToPoll(si);
             }
 
