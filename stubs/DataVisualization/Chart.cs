@@ -441,6 +441,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public string ToolTip { get; set; } = "";
         public string Label { get; set; } = "";
         public string LabelToolTip { get; set; } = "";
+        public object Tag { get; set; }
 
         public DataPoint() : this(0, 0) { }
         public DataPoint(double xValue, double yValue)

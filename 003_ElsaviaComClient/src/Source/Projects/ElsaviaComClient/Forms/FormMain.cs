@@ -32,7 +32,7 @@ namespace GalroRa.ElsaviaComClient.Forms {
 			int ColCount = 3;
 			if (_Cfg.HideDisplacementViewes) {
 				// currently we can only hide the bottom row of 3 Displacement viewes
-				ColCount = 2;
+				RowCount = 2;
 			}
 			int ChartHeight = (_ctrlTabOveralls.Height - ((RowCount + 1) * 4)) / RowCount;
 			int ChartWidth = (_ctrlTabOveralls.Width - ((ColCount + 1) * 4)) / ColCount;
@@ -140,6 +140,11 @@ namespace GalroRa.ElsaviaComClient.Forms {
 						List<ChartItem> ChartData = _ChartData[DataKey];
 
 						Chart.Series[0].Points.Clear();
+						if (_CurrentSensor.SensorMode == SensorModes.IMPACT) {
+							for (int i = 2; i < 7; i++) {
+								Chart.Series[i].Points.Clear();
+							}
+						}
 						if (ChartData.Count > 0) {
 							Chart.ChartAreas[0].AxisX.Maximum = ChartData.Count;
 							Chart.ChartAreas[0].AxisX.Interval = (ChartData.Count / 20);
@@ -260,7 +265,7 @@ namespace GalroRa.ElsaviaComClient.Forms {
 					}
 				}
 			} // controls
-			if (IsGValue) {
+			if (IsGValue && MinRaw <= MaxRaw) {
 				double yAxisInterval = SignalProcessing.GetAxisYInterval(MinRaw, MaxRaw, 10);
 				foreach (Control Ctrl in _ctrlTabRawData.Controls) {
 					Chart Chart = Ctrl as Chart;
@@ -296,6 +301,9 @@ namespace GalroRa.ElsaviaComClient.Forms {
 							}
 
 							int LastOffsetIndex = Chart.Series[0].Points.Count;
+							if (LastOffsetIndex > 0 && Chart.Series[0].Points[LastOffsetIndex - 1].Tag is int) {
+								LastOffsetIndex = (int)Chart.Series[0].Points[LastOffsetIndex - 1].Tag + 1;
+							}
 							int TotalData = ChartData.Count;
 							double yMin;
 							double yMax;
@@ -326,6 +334,7 @@ namespace GalroRa.ElsaviaComClient.Forms {
 							Chart.ChartAreas[0].AxisY.Interval = yAxisInterval;
 							for (int i = LastOffsetIndex; i < TotalData; i++) {
 								int pi = Chart.Series[0].Points.AddY(ChartData[i].Value);
+								Chart.Series[0].Points[pi].Tag = i;
 								Chart.Series[0].Points[pi].AxisLabel = String.Format("{0:HH:mm:ss}", ChartData[i].Time); // hh:mm:ss
 								Chart.Series[0].Points[pi].ToolTip = String.Format("{0:0.000}", ChartData[i].Value); // xx.yyy
 							}
