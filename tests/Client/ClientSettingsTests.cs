@@ -213,6 +213,11 @@ namespace ElsaviaCom.Tests.Client
                         Assert.True(WaitFor(() => csvs().Length > 0, 15000), "no CSV");
                         Assert.Contains("01000002", csvs()[0]);
                         Assert.Equal(3 + 1024, File.ReadAllLines(csvs()[0]).Length);
+                        // each axis' FFT beside its own raw data: "Axis 1" holds the sensor's axis 2 (200 Hz), "Axis 2" its axis 1 (100 Hz)
+                        var rows = File.ReadAllLines(csvs()[0]).Skip(3).Select(l => l.Split('\t')).Where(r => r[4] != "").ToList();
+                        Func<int, double> peak = col => double.Parse(rows.OrderByDescending(r => double.Parse(r[col])).First()[col - 1]);
+                        Assert.InRange(peak(4), 195, 205);
+                        Assert.InRange(peak(9), 95, 105);
                         string csv = dir + ".csv";
                         File.Copy(csvs()[0], csv);
 

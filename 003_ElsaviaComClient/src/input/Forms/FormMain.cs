@@ -74,13 +74,13 @@ namespace GalroRa.ElsaviaComClient.Forms
                         strLine = $"{(curY == null ? "" : curY[i].ToString())}\t" +
                                   $"{(accelY == null ? "" : accelY[i].ToString())}\t" +
                                   $"{(velY == null ? "" : velY[i].ToString())}\t" +
-                                  $"{(fftX.Count > i ? (_CurrentSensor.Fres * (i + 1)).ToString() : "")}\t" +
-                                  $"{(fftX.Count > i ? fftX[i].ToString() : "")}\t" +
+                                  $"{(fftY.Count > i ? (_CurrentSensor.Fres * (i + 1)).ToString() : "")}\t" +
+                                  $"{(fftY.Count > i ? fftY[i].ToString() : "")}\t" +
                                   $"{(curX == null ? "" : curX[i].ToString())}\t" +
                                   $"{(accelX == null ? "" : accelX[i].ToString())}\t" +
                                   $"{(velX == null ? "" : velX[i].ToString())}\t" +
-                                  $"{(fftY.Count > i ? (_CurrentSensor.Fres * (i + 1)).ToString() : "")}\t" +
-                                  $"{(fftY.Count > i ? fftY[i].ToString() : "")}\t" +
+                                  $"{(fftX.Count > i ? (_CurrentSensor.Fres * (i + 1)).ToString() : "")}\t" +
+                                  $"{(fftX.Count > i ? fftX[i].ToString() : "")}\t" +
                                   $"{(curZ == null ? "" : curZ[i].ToString())}\t" +
                                   $"{(accelZ == null ? "" : accelZ[i].ToString())}\t" +
                                   $"{(velZ == null ? "" : velZ[i].ToString())}\t" +
@@ -533,7 +533,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                     for (var i = 1; i < fftData.Count; i++)
                     {
                         var pointIndex = chart.Series[0].Points.AddY(fftData[i]);
-                        var freq = (double)(hzPerTick * (i - 1));
+                        var freq = (double)(hzPerTick * i);
                         chart.Series[0].Points[pointIndex].AxisLabel = $"{freq:0.0}";
                         chart.Series[0].Points[pointIndex].ToolTip =
                             $"Acceleration: {fftData[i]:0.0000} {(_Cfg.Units == Units.Metric ? "mm/ss RMS" : "g RMS")} \nFrequency: {freq:0.0} Hz";
