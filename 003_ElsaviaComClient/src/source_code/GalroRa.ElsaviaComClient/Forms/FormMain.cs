@@ -539,7 +539,11 @@ namespace GalroRa.ElsaviaComClient.Forms
             }
             else
             {
-                int.TryParse(_ctrlAvgNumber.Text, out int avgNumber);
+                if (!int.TryParse(_ctrlAvgNumber.Text, out int avgNumber))
+                {
+                    _ctrlAvgNumber.Text = _CurrentSensor?.AvgNumber.ToString() ?? "1";
+                    return;
+                }
 
                 if (_ElsaviaComDevice != null)
                 {
@@ -597,6 +601,7 @@ namespace GalroRa.ElsaviaComClient.Forms
             if (InvokeRequired)
             {
                 Invoke((MethodInvoker)(() => SetStatusErrMessage(Message)));
+                System.Threading.Thread.Sleep(2000);
                 return;
             }
             if (_ElsaviaComDevice == null)
@@ -611,18 +616,17 @@ namespace GalroRa.ElsaviaComClient.Forms
                 _ctrlStatus.BackColor = Color.Tomato;
 
             }
-            System.Threading.Thread.Sleep(2000);
         }
         void SetStatusOKMessage()
         {
             if (InvokeRequired)
             {
                 Invoke((MethodInvoker)(() => SetStatusOKMessage()));
+                System.Threading.Thread.Sleep(200);
                 return;
             }
             _ctrlStatus.Text = _ElsaviaComDevice == null ? "Disconnected" : "Connected";
             _ctrlStatus.BackColor = _ElsaviaComDevice == null ? Color.Tomato : Color.LightGreen;
-            System.Threading.Thread.Sleep(200);
         }
 
         private void toolStripEnableRaw_Click(object sender, EventArgs e)
