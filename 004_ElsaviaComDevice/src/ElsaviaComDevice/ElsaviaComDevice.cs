@@ -1602,6 +1602,7 @@ namespace GalroRa.ElsaviaComDevice
             int maxRetries, Func<bool> IsCancelled, int delay = 500)
         {
 
+            int reloadAttempts = 0;
             List<double> Values = new List<double>();
             List<int> RetValues = new List<int>();
 
@@ -1670,9 +1671,13 @@ namespace GalroRa.ElsaviaComDevice
                     // Memory read error (modbus exeption code 4)
                     if (ex.Code == 0x04)
                     {
+                        if (++reloadAttempts > ModbusFailureLimit)
+                            throw ex;
                         NeedReload = true;
                         _mbFailureCount++;
                     }
+                    else
+                        throw ex;
                 }
 
                 /// <summary>
@@ -1714,6 +1719,7 @@ namespace GalroRa.ElsaviaComDevice
                 }
                 else
                 {
+                    reloadAttempts = 0;
                     offset += ValuesLeft;
                     Values.AddRange(RetValues.ConvertAll(o => (double)(o)));
 
@@ -1727,6 +1733,7 @@ namespace GalroRa.ElsaviaComDevice
         public async Task<List<double>> ReadDataWithRetriesAsync(BackgroundWorker worker, int rtu, Int32 offset, int samplesCount, 
             int maxRetries, Func<bool> IsCancelled, int delay = 500)
         {
+            int reloadAttempts = 0;
             List<double> Values = new List<double>();
             List<int> RetValues = new List<int>();
 
@@ -1795,9 +1802,13 @@ namespace GalroRa.ElsaviaComDevice
                     // Memory read error (modbus exeption code 4)
                     if (ex.Code == 0x04)
                     {
+                        if (++reloadAttempts > ModbusFailureLimit)
+                            throw ex;
                         NeedReload = true;
                         _mbFailureCount++;
                     }
+                    else
+                        throw ex;
                 }
 
                 /// <summary>
@@ -1838,6 +1849,7 @@ namespace GalroRa.ElsaviaComDevice
                 }
                 else
                 {
+                    reloadAttempts = 0;
                     offset += ValuesLeft;
                     Values.AddRange(RetValues.ConvertAll(o => (double)(o)));
 
@@ -2120,7 +2132,7 @@ namespace GalroRa.ElsaviaComDevice
                 {
                     String Msg = String.Format("Write Register #{0} (count = {1}) Failed", RegStartAddr, Values.Count);
                     OnSendMessage(new SendMessageEventArgs(Msg, ex));
-                    break;
+                    throw ex;
                 }
             }
         }
@@ -2166,7 +2178,7 @@ namespace GalroRa.ElsaviaComDevice
                 {
                     String Msg = String.Format("Write Register #{0} (count = {1}) Failed", RegStartAddr, Values.Count);
                     OnSendMessage(new SendMessageEventArgs(Msg, ex));
-                    break;
+                    throw ex;
                 }
             }
         }
