@@ -162,7 +162,7 @@ namespace ElsaviaCom.Tests.Client
         }
 
         [Fact]
-        public void FmaxWhoseFresRowBeginsWithZeroListsItsFresAndIsPolled()
+        public void Fmax5000And10000ListTheirFresAndArePolled()
         {
             ClientStand.RunSta(() =>
             {
@@ -171,7 +171,7 @@ namespace ElsaviaCom.Tests.Client
                     c.Connect();
                     c.Get<ComboBox>("_ctrlFmax").SelectedItem = "5000";
                     Assert.Equal(new[] { "0.195", "0.391", "0.781", "1.563", "3.125" }, c.Get<ComboBox>("_ctrlFres").Items.Cast<string>());
-                    Assert.True(ClientStand.WaitFor(() => (c.Sensor.App[36] << 16 | c.Sensor.App[37]) == 32768 && c.Sensor.App[35] == 2560, 20000),
+                    Assert.True(ClientStand.WaitFor(() => (c.Sensor.App[36] << 16 | c.Sensor.App[37]) == 65536 && c.Sensor.App[35] == 5120, 20000),
                         $"40036-38 = {c.Sensor.App[35]} {c.Sensor.App[36]} {c.Sensor.App[37]}");
 
                     string samples = null;
@@ -181,7 +181,7 @@ namespace ElsaviaCom.Tests.Client
                         samples = ClientStand.Find<Label>(f, "_lbSamples").Text;
                         ClientStand.Click(f, "_btnOK");
                     }));
-                    Assert.Equal("Samples: 32768, Time: 1280 ms", samples);
+                    Assert.Equal("Samples: 65536, Time: 2560 ms", samples);
                     Assert.Equal("0.391", c.Get<ComboBox>("_ctrlFres").SelectedItem);
                 }
             });

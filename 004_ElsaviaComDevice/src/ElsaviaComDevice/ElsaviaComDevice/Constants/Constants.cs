@@ -30,8 +30,8 @@ namespace GalroRa.ElsaviaComDevice.Constants
 	                                              0.039, 0.078, 0.156, 0.313, 0.625, 1.25, 0.0000, 0.0000, 0.0000, // Fmax index = 7
 	                                              0.078, 0.156, 0.313, 0.625, 1.25, 2.50, 0.0000, 0.0000, 0.0000, // Fmax index = 8
 	                                              0.125, 0.250, 0.500, 1, 2, 0.0000, 0.0000, 0.0000, 0.0000, 	// Fmax index = 9
-	                                              0, 0.195, 0.391, 0.781, 1.563, 3.125, 0.0000, 0.0000, 0.0000, 	// Fmax index = 10
-	                                              0, 0.391, 0.781, 1.563, 3.125, 0.0000, 0.0000, 0.0000, 0.0000 	// Fmax index = 11
+	                                              0.195, 0.391, 0.781, 1.563, 3.125, 0.0000, 0.0000, 0.0000, 0.0000, 	// Fmax index = 10
+	                                              0.391, 0.781, 1.563, 3.125, 0.0000, 0.0000, 0.0000, 0.0000, 0.0000 	// Fmax index = 11
                                           };
         public static int[] samples_arr = {
                                               256, 0, 0, 0, 0, 0, 0, 0, 0,
@@ -83,7 +83,7 @@ namespace GalroRa.ElsaviaComDevice.Constants
             for (i = index * 9; i < (index * 9) + 9; i++)
             {
                 if (fres_arr[i] == 0)
-                    continue;
+                    break;
                 if (System.Math.Abs(fres_arr[i] - _fres) <= 0.0001)
                 {
                     _samples = samples_arr[i];
@@ -101,10 +101,9 @@ namespace GalroRa.ElsaviaComDevice.Constants
             int index = System.Array.IndexOf(fmax_arr, fmax);
 
             List<double> L = new List<double>();
-            for (int i = index * 9; i < (index + 1) * 9; i++)
+            for (int i = index * 9; (fres_arr[i] != 0) && (i < (index + 1) * 9); i++)
             {
-                if (fres_arr[i] != 0)
-                    L.Add(fres_arr[i]);
+                L.Add(fres_arr[i]);
             }
             return L;
         }
