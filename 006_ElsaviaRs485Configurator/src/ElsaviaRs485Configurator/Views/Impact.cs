@@ -1139,7 +1139,15 @@ namespace ElsaviaRs485Configurator.Views
          List<string> msgs = new List<string>();
 
          SensorConfig cfg  = new SensorConfig();
-         cfg               = UpdateSensorConfig(cfg);
+         try
+         {
+            cfg            = UpdateSensorConfig(cfg);
+         }
+         catch (FormatException)
+         {
+            msgs.Add("One or more values are not valid numbers.");
+            return (false, msgs);
+         }
 
          if (cfg.AlertThreshold >= cfg.DangerThreshold && cfg.DangerThreshold < 100000.0f)
          {
@@ -1211,7 +1219,7 @@ namespace ElsaviaRs485Configurator.Views
             return;
          }
 
-         int MachSped = Int32.Parse(_ctrlMachineSpeed.Text);
+         Int32.TryParse(_ctrlMachineSpeed.Text, out int MachSped);
          float TW     = 0.0f;
 
          if (MachSped == 0)
