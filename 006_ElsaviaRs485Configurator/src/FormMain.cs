@@ -1804,7 +1804,10 @@ namespace ElsaviaRs485Client
                 return;
 
             // read config from device
-            this._SensorCfg = this.ReadSensorCfg();
+            var readCfg = this.ReadSensorCfg();
+            if (readCfg == null)
+                return;
+            this._SensorCfg = readCfg;
             this.UpdateControls(this._SensorCfg);
             panel.UpdateControls(this._SensorCfg);
             this._IsCfgRead = true;
@@ -2033,6 +2036,7 @@ namespace ElsaviaRs485Client
             {
                 System.Windows.Forms.MessageBox.Show("Sensor Configuration was NOT read.\nError: " + ex.Message, this.Title, 
                     System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                return null;
             }
             finally
             {
@@ -2211,8 +2215,8 @@ namespace ElsaviaRs485Client
             if (_ctrlHighPassFilter.Text.Trim() == "")
                 return;
 
-            double val = double.Parse(_ctrlHighPassFilter.Text);
-            if (val < 0.5 || val > 6500)
+            double val;
+            if (!double.TryParse(_ctrlHighPassFilter.Text, out val) || val < 0.5 || val > 6500)
             {
                 _ctrlHighPassFilter.Text = _SensorCfg.HighPassFilter.ToString("0.0");
             }
@@ -2221,8 +2225,8 @@ namespace ElsaviaRs485Client
         {
             if (_ctrlLowPassFilter.Text.Trim() == "")
                 return;
-            double val = double.Parse(_ctrlLowPassFilter.Text);
-            if (val < 0.5 || val > 6500)
+            double val;
+            if (!double.TryParse(_ctrlLowPassFilter.Text, out val) || val < 0.5 || val > 6500)
             {
                 _ctrlLowPassFilter.Text = _SensorCfg.LowPassFilter.ToString("0.0");
             }
@@ -2263,15 +2267,25 @@ namespace ElsaviaRs485Client
 
         private void _tabCommunication_Leave( object sender, EventArgs e)
         {
-            this.VerifyInputData();
+            if (!this.VerifyInputData())
+                return;
+
+            int baudRate, dataBits, tcpPort, connTimeout, readTimeout;
+            if (!int.TryParse(this._ctrlBaudrate.Text, out baudRate) || !int.TryParse(this._ctrlDataBits.Text, out dataBits) ||
+                !int.TryParse(this._ctrlTcpPort.Text, out tcpPort) || !int.TryParse(this._ctrlConnTimeout.Text, out connTimeout) ||
+                !int.TryParse(this._ctrlReadTimeout.Text, out readTimeout))
+            {
+                MessageBox.Show(  "Invalid communication settings!", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
+            }
 
             Program.Cfg.ConnSettings.IsModbusTcpClient = this._ctrlTcpConnection.Checked;
             Program.Cfg.ConnSettings.IPAddress = this._ctrlIPAddress.Text;
             Program.Cfg.ConnSettings.RtuNumber = (int)this._ctrlElsaviaRS485_CurRtu.Value;
             Program.Cfg.ConnSettings.SerialPortName = this._ctrlComPort.Text;
-            Program.Cfg.ConnSettings.SerialBaudRate = int.Parse(this._ctrlBaudrate.Text);
+            Program.Cfg.ConnSettings.SerialBaudRate = baudRate;
             Program.Cfg.ConnSettings.SerialParity = (Parity)this._ctrlParity.SelectedIndex;
-            Program.Cfg.ConnSettings.SerialDataBits = int.Parse(this._ctrlDataBits.Text);
+            Program.Cfg.ConnSettings.SerialDataBits = dataBits;
             Program.Cfg.ConnSettings.SerialStopBits = (StopBits)this._ctrlStopBits.SelectedIndex;
             Program.Cfg.ConnSettings.SerialHandshakeMode = Handshake.None;
 
@@ -2284,9 +2298,9 @@ namespace ElsaviaRs485Client
                 Program.Cfg.ConnSettings.SerialHandshakeMode = Handshake.RequestToSendXOnXOff;
             }
             Program.Cfg.ConnSettings.ModbusProtocol = this._ctrlModbusProtocol.SelectedIndex;
-            Program.Cfg.ConnSettings.TcpPort = int.Parse(this._ctrlTcpPort.Text);
-            Program.Cfg.ConnSettings.ConnectionTimeout = int.Parse(this._ctrlConnTimeout.Text);
-            Program.Cfg.ConnSettings.ReadTimeout = int.Parse(this._ctrlReadTimeout.Text);
+            Program.Cfg.ConnSettings.TcpPort = tcpPort;
+            Program.Cfg.ConnSettings.ConnectionTimeout = connTimeout;
+            Program.Cfg.ConnSettings.ReadTimeout = readTimeout;
             Program.Cfg.AddIPAddressToList(this._ctrlIPAddress.Text);
 
             Program.Cfg.SaveConfig();
