@@ -254,6 +254,11 @@ namespace ElsaviaCom.Tests.Rs485
             Assert.Contains("Axis #2 [High High] must be larger then [High + Deadband].", texts[0]);
             Assert.Equal(new List<int> { 99 }, _stand.Read(rtu, TripDelay, 1));
             Assert.Equal(new List<int> { 0, 0 }, _stand.Read(rtu, Alarm1 + 10, 2));
+
+            texts = WriteConfig(rtu, 0, (p, f) => Row(p, "Axis2", 1, ".", "", ""));   // a lone point, which the key filter lets in
+            Assert.Single(texts);
+            Assert.Contains("One or more values are not valid numbers.", texts[0]);
+            Assert.Equal(new List<int> { 99 }, _stand.Read(rtu, TripDelay, 1));
         }
 
         [Fact]

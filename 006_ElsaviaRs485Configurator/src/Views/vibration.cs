@@ -341,7 +341,15 @@ namespace ElsaviaRs485Configurator.Views
             List<string> errors = new List<string>();
 
             SensorConfig tmp = new SensorConfig();
-            tmp = UpdateSensorConfig(tmp);
+            try
+            {
+                tmp = UpdateSensorConfig(tmp);
+            }
+            catch (FormatException)
+            {
+                errors.Add("One or more values are not valid numbers.");
+                return (false, errors);
+            }
 
             if (tmp.Temperature.High != 100000.0f && tmp.Temperature.HighHigh != 100000.0f && 
                 (tmp.Temperature.High + tmp.Temperature.Deadband >= tmp.Temperature.HighHigh))
