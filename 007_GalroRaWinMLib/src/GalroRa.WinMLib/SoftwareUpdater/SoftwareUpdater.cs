@@ -154,6 +154,13 @@ namespace GalroRa.WinMLib.SoftwareUpdater
             _Callback = Callback;
             _CallerData = CallerData;
 
+            if ((progressDlg == null) || progressDlg.IsDisposed)
+            {
+                progressDlg = null;
+                progressDlg = new FormDownloadProgress();
+                progressDlg.FormClosed += new FormClosedEventHandler(ProgressDlg_OnClosed);
+            }
+
             Task.Factory.StartNew(() =>
             {
                 // Download Setup.zip file ...
@@ -189,15 +196,10 @@ namespace GalroRa.WinMLib.SoftwareUpdater
                 {
                     _UpdatePackageInfo.IsFailed = true;
                     _UpdatePackageInfo.Excetion = ex;
+                    progressDlg.ProgressClose();
+                    _Callback?.Invoke(_UpdatePackageInfo, _CallerData);
                 }
             });
-
-            if ((progressDlg == null) || progressDlg.IsDisposed)
-            {
-                progressDlg = null;
-                progressDlg = new FormDownloadProgress();
-                progressDlg.FormClosed += new FormClosedEventHandler(ProgressDlg_OnClosed);
-            }
 
             progressDlg.ShowDialog();
             
