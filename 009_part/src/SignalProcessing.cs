@@ -572,8 +572,8 @@ namespace GalroRa.ElsaviaComSignalProcessing
 
             for (int i = 0; i < FFTData.Count / 2; i++)
             {
-                double a = (FFTData[i * 2] / (FFTData.Count / 4));
-                double b = (FFTData[(i * 2) + 1] / (FFTData.Count / 4));
+                double a = (FFTData[(i * 2) + 1] / (FFTData.Count / 4));
+                double b = (FFTData[(i * 2) + 2] / (FFTData.Count / 4));
 
                 double val = Math.Sqrt((a * a) + (b * b));
                 Ret.Add(val);
@@ -617,8 +617,8 @@ namespace GalroRa.ElsaviaComSignalProcessing
 
             for (int i = 0; i < TempArray.Count / 2; i++)
             {
-                double a = (TempArray[i * 2] / (TempArray.Count / 4));
-                double b = (TempArray[(i * 2) + 1] / (TempArray.Count / 4));
+                double a = (TempArray[(i * 2) + 1] / (TempArray.Count / 4));
+                double b = (TempArray[(i * 2) + 2] / (TempArray.Count / 4));
 
                 double val = Math.Sqrt((a * a) + (b * b));
                 Ret.Add(val);
@@ -656,8 +656,8 @@ namespace GalroRa.ElsaviaComSignalProcessing
 
             for (int i = 0; i < TempArray.Count / 2; i++)
             {
-                double a = (TempArray[i * 2] / (TempArray.Count / 4));
-                double b = (TempArray[(i * 2) + 1] / (TempArray.Count / 4));
+                double a = (TempArray[(i * 2) + 1] / (TempArray.Count / 4));
+                double b = (TempArray[(i * 2) + 2] / (TempArray.Count / 4));
 
                 double val = Math.Sqrt((a * a) + (b * b));
                 Ret.Add(val);
@@ -706,7 +706,7 @@ namespace GalroRa.ElsaviaComSignalProcessing
             var count = Data.Count;
             for (int i = 0; i < count; i++)
             {
-                if (IsInverse) Data[i] /= 1.0 * (1.0 - Math.Cos(2.0 * Math.PI * i / (count - 1)));
+                if (IsInverse) { double w = 1.0 * (1.0 - Math.Cos(2.0 * Math.PI * i / (count - 1))); if (w != 0.0) Data[i] /= w; }
                 else Data[i] *= 1.0 * (1.0 - Math.Cos(2.0 * Math.PI * i / (count - 1)));
             }
         }

@@ -43,10 +43,35 @@ namespace ElsaviaCom.Tests.Core
         [Fact]
         public void SpectrumOfASinePeaksAtItsFrequency()
         {
-            const double freq = 250;
+            const double freq = 250;                                    // bin 100: 250 Hz * 1024 samples / 2560 Hz
             var spectrum = SignalProcessing.SpectrumOfAcceleration(RawSine(freq, 1000).Select(x => x - 32768).ToList());
-            int peak = spectrum.IndexOf(spectrum.Max());
-            Assert.InRange(peak * (double)Rate / Count, freq - 2.5, freq + 2.5);
+            Assert.Equal(100, spectrum.IndexOf(spectrum.Max()));
+            Assert.InRange(spectrum[100], 990, 1010);
+
+            // the client's path: the acceleration FFT that CalculateAVD keeps, through Spectrum
+            SignalProcessing.SetParameters(Rate, 670.0, 1.5, 1500);
+            var fft = new List<double>();
+            SignalProcessing.CalculateAVD(RawSine(freq, 1000), out _, out _, out _, null, fft, null, null, null, null, null, null, null);
+            var accel = SignalProcessing.Spectrum(fft);
+            double amplitudeG = 1000 * 3000.0 / (65535.0 * 670.0);
+            Assert.Equal(100, accel.IndexOf(accel.Max()));
+            Assert.InRange(accel[100], amplitudeG * 0.99, amplitudeG * 1.01);
+        }
+
+        [Fact]
+        public void InverseHanningWindowGivesFiniteValues()
+        {
+            SignalProcessing.SetParameters(Rate, 670.0, 1.5, 1500);
+            SignalProcessing.SetWindowingParameters(true, WindowFuncions.InverseHanningWindow);
+            try
+            {
+                SignalProcessing.CalculateAVD(RawSine(100, 1000), out double a, out double v, out double d);
+                Assert.All(new[] { a, v, d }, x => Assert.False(double.IsNaN(x) || double.IsInfinity(x)));
+            }
+            finally
+            {
+                SignalProcessing.SetWindowingParameters(false, WindowFuncions.HanningWindow);
+            }
         }
 
         [Fact]
