@@ -533,7 +533,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                     for (var i = 1; i < fftData.Count; i++)
                     {
                         var pointIndex = chart.Series[0].Points.AddY(fftData[i]);
-                        var freq = (double)(hzPerTick * i);
+                        var freq = hzPerTick * i;
                         chart.Series[0].Points[pointIndex].AxisLabel = $"{freq:0.0}";
                         chart.Series[0].Points[pointIndex].ToolTip =
                             $"Acceleration: {fftData[i]:0.0000} {(_Cfg.Units == Units.Metric ? "mm/ss RMS" : "g RMS")} \nFrequency: {freq:0.0} Hz";

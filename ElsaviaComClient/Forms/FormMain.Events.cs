@@ -387,12 +387,12 @@ namespace GalroRa.ElsaviaComClient.Forms
 
             if (_ElsaviaComDevice.SensorToPoll != null)
             {
-                hash1 = (_ElsaviaComDevice.SensorToPoll).GetHashCode();
+                hash1 = _ElsaviaComDevice.SensorToPoll.GetHashCode();
             }
 
             _ElsaviaComDevice.SensorToPoll = si;
 
-            int hash2 = ((SensorPollInfo)si).GetHashCode();
+            int hash2 = si.GetHashCode();
 
             if (hash1 != hash2)
             {
