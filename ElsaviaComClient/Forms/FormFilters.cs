@@ -59,7 +59,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                 return;
             }
 
-            if (SvaeFilters())
+            if (SaveFilters())
             {
                 ReturnFilterName = _ctrlFilterName.Text;
                 DialogResult = System.Windows.Forms.DialogResult.OK;
@@ -68,7 +68,7 @@ namespace GalroRa.ElsaviaComClient.Forms
 
         private void SaveFilter_OnClick(object sender, EventArgs e)
         {
-            if (SvaeFilters())
+            if (SaveFilters())
             {
                 UpdateFirFiltersList();
             }
@@ -95,7 +95,7 @@ namespace GalroRa.ElsaviaComClient.Forms
             UpdateFirFiltersList();
         }
 
-        private bool SvaeFilters()
+        private bool SaveFilters()
         {
             if (_ctrlFilterName.Text.Length <= 0)
             {
