@@ -214,7 +214,7 @@ namespace TriVibeConfigurator
             this._ctrlAlarmConditionsForRelay1.TabIndex = 11;
             this._ctrlAlarmConditionsForRelay1.UseCompatibleStateImageBehavior = false;
             this._ctrlAlarmConditionsForRelay1.View = System.Windows.Forms.View.Details;
-            this._ctrlAlarmConditionsForRelay1.ColumnWidthChanging += new System.Windows.Forms.ColumnWidthChangingEventHandler(this.FixedFidth_OnColumnWidtHChanging);
+            this._ctrlAlarmConditionsForRelay1.ColumnWidthChanging += new System.Windows.Forms.ColumnWidthChangingEventHandler(this.FixedWidth_OnColumnWidthChanging);
             // 
             // _colName1
             // 
@@ -272,7 +272,7 @@ namespace TriVibeConfigurator
             this._ctrlStartupDelay1.Text = "1";
             this._ctrlStartupDelay1.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this._ctrlStartupDelay1.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.IntValTextBox_OnKeyPress);
-            this._ctrlStartupDelay1.Validated += new System.EventHandler(this.StartupDelay_OnLeave);
+            this._ctrlStartupDelay1.Validated += new System.EventHandler(this.StartupDelay_OnValidated);
             this._ctrlStartupDelay1.Validating += new System.ComponentModel.CancelEventHandler(this.StartupDelay_OnValidating);
             // 
             // label1
@@ -312,7 +312,7 @@ namespace TriVibeConfigurator
             this._ctrlAlarmConditionsForRelay2.TabIndex = 11;
             this._ctrlAlarmConditionsForRelay2.UseCompatibleStateImageBehavior = false;
             this._ctrlAlarmConditionsForRelay2.View = System.Windows.Forms.View.Details;
-            this._ctrlAlarmConditionsForRelay2.ColumnWidthChanging += new System.Windows.Forms.ColumnWidthChangingEventHandler(this.FixedFidth_OnColumnWidtHChanging);
+            this._ctrlAlarmConditionsForRelay2.ColumnWidthChanging += new System.Windows.Forms.ColumnWidthChangingEventHandler(this.FixedWidth_OnColumnWidthChanging);
             // 
             // _colName2
             // 
@@ -370,7 +370,7 @@ namespace TriVibeConfigurator
             this._ctrlStartupDelay2.Text = "1";
             this._ctrlStartupDelay2.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this._ctrlStartupDelay2.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.IntValTextBox_OnKeyPress);
-            this._ctrlStartupDelay2.Validated += new System.EventHandler(this.StartupDelay_OnLeave);
+            this._ctrlStartupDelay2.Validated += new System.EventHandler(this.StartupDelay_OnValidated);
             this._ctrlStartupDelay2.Validating += new System.ComponentModel.CancelEventHandler(this.StartupDelay_OnValidating);
             // 
             // label8

@@ -476,7 +476,7 @@ namespace TriVibeConfigurator
             }
         }
 
-        private void FixedFidth_OnColumnWidtHChanging(object sender, ColumnWidthChangingEventArgs e)
+        private void FixedWidth_OnColumnWidthChanging(object sender, ColumnWidthChangingEventArgs e)
         {
             ListView lv = sender as ListView;
             if (lv == null)
@@ -488,7 +488,7 @@ namespace TriVibeConfigurator
             e.NewWidth = lv.Columns[e.ColumnIndex].Width;
         }
 
-        private void StartupDelay_OnLeave(object sender, EventArgs e)
+        private void StartupDelay_OnValidated(object sender, EventArgs e)
         {
             int CfgStartupDelay1Before = Program.Cfg.RelayConfig[RelayConfig.Relay1].StartupDelay;
             int CfgStartupDelay2Before = Program.Cfg.RelayConfig[RelayConfig.Relay2].StartupDelay;
