@@ -578,6 +578,15 @@ namespace TriVibeConfigurator
                         MessageBox.Show("Please fill in at least one value field for the selected alarm", "Validation Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
+                    foreach (TextBox ctrl in new[] { ctrlLow, ctrlHigh, ctrlHighHigh, ctrlHysteresis })
+                    {
+                        float value;
+                        if (ctrl.Text != string.Empty && float.TryParse(ctrl.Text, out value) == false)
+                        {
+                            MessageBox.Show("Please enter a valid number in each value field for the selected alarm", "Validation Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            return false;
+                        }
+                    }
                     float low;
                     if (ctrlLow.Text == string.Empty)
                     {
@@ -585,11 +594,7 @@ namespace TriVibeConfigurator
                     }
                     else
                     {
-                        if (float.TryParse(ctrlLow.Text, out low) == false)
-                        {
-                            MessageBox.Show("Please enter a valid number in each value field for the selected alarm", "Validation Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                            return false;
-                        }
+                        low = float.Parse(ctrlLow.Text);
                     }
                     float high;
                     if (ctrlHigh.Text == string.Empty)
@@ -598,11 +603,7 @@ namespace TriVibeConfigurator
                     }
                     else
                     {
-                        if (float.TryParse(ctrlHigh.Text, out high) == false)
-                        {
-                            MessageBox.Show("Please enter a valid number in each value field for the selected alarm", "Validation Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                            return false;
-                        }
+                        high = float.Parse(ctrlHigh.Text);
                     }
                     float highHigh;
                     if (ctrlHighHigh.Text == string.Empty)
@@ -611,11 +612,7 @@ namespace TriVibeConfigurator
                     }
                     else
                     {
-                        if (float.TryParse(ctrlHighHigh.Text, out highHigh) == false)
-                        {
-                            MessageBox.Show("Please enter a valid number in each value field for the selected alarm", "Validation Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                            return false;
-                        }
+                        highHigh = float.Parse(ctrlHighHigh.Text);
                     }
                     float hysteresis;
                     if (ctrlHysteresis.Text == string.Empty)
@@ -624,11 +621,7 @@ namespace TriVibeConfigurator
                     }
                     else
                     {
-                        if (float.TryParse(ctrlHysteresis.Text, out hysteresis) == false)
-                        {
-                            MessageBox.Show("Please enter a valid number in each value field for the selected alarm", "Validation Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                            return false;
-                        }
+                        hysteresis = float.Parse(ctrlHysteresis.Text);
                     }
                     if ((low < 0f && low != Config.InvalidAlarmValueLow) || high < 0f || highHigh < 0f || hysteresis < 0f)
                     {
