@@ -1857,7 +1857,15 @@ namespace ElsaviaRs485Client
                 return;
             }
             // verify panel data
-            var dataPanelRes = panel.IsDataValid();
+            (bool IsValid, List<string> errs) dataPanelRes;
+            try
+            {
+                dataPanelRes = panel.IsDataValid();
+            }
+            catch (FormatException)
+            {
+                dataPanelRes = (false, new List<string> { "One or more values are not valid numbers." });
+            }
             if (dataRes.IsValid == false || dataPanelRes.IsValid == false)
             {
                 if (errmsg == null)

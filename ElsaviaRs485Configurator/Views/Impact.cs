@@ -1139,15 +1139,7 @@ namespace ElsaviaRs485Configurator.Views
          List<string> msgs = new List<string>();
 
          SensorConfig cfg  = new SensorConfig();
-         try
-         {
-            cfg            = UpdateSensorConfig(cfg);
-         }
-         catch (FormatException)
-         {
-            msgs.Add("One or more values are not valid numbers.");
-            return (false, msgs);
-         }
+         cfg               = UpdateSensorConfig(cfg);
 
          if (cfg.AlertThreshold >= cfg.DangerThreshold && cfg.DangerThreshold < 100000.0f)
          {

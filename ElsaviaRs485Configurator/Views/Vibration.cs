@@ -341,15 +341,7 @@ namespace ElsaviaRs485Configurator.Views
             List<string> errors = new List<string>();
 
             SensorConfig tmp = new SensorConfig();
-            try
-            {
-                tmp = UpdateSensorConfig(tmp);
-            }
-            catch (FormatException)
-            {
-                errors.Add("One or more values are not valid numbers.");
-                return (false, errors);
-            }
+            tmp = UpdateSensorConfig(tmp);
 
             if (tmp.Temperature.High != 100000.0f && tmp.Temperature.HighHigh != 100000.0f && 
                 (tmp.Temperature.High + tmp.Temperature.Deadband >= tmp.Temperature.HighHigh))
