@@ -326,7 +326,7 @@ namespace GalroRa.ElsaviaComClient.Forms
                 _ElsaviaComDevice.SimulatedSignalsForA2.Add(si2);
                 _ElsaviaComDevice.SimulatedSignalsForA3.Add(si3);
 
-                _ElsaviaComDevice.Mode = OperationMode.Simulator;
+                _ElsaviaComDevice.Mode = _btnSimulateData.Checked ? OperationMode.Simulator : OperationMode.Real;
             }
 
             ClearSignalValuesOnForm();

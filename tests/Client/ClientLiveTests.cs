@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using GalroRa.ElsaviaComClient.Forms;
 using GalroRa.ElsaviaComClient.Helpers;
+using GalroRa.ElsaviaComDevice.Constants;
 using Xunit;
 
 namespace ElsaviaCom.Tests.Client
@@ -115,6 +116,23 @@ namespace ElsaviaCom.Tests.Client
                     pause.PerformClick();
                     Assert.Equal("Pause", pause.Text);
                     Assert.True(ClientStand.WaitFor(() => AvdCount(c) > n, 15000));
+                }
+            });
+        }
+
+        [Fact]
+        public void SimulateDataToggleTurnsTheSimulatorOnAndOff()
+        {
+            ClientStand.RunSta(() =>
+            {
+                using (var c = new ClientStand())
+                {
+                    c.Connect();
+                    var simulate = c.Get<CheckBox>("_btnSimulateData");
+                    simulate.Checked = true;
+                    Assert.Equal(OperationMode.Simulator, c.Device.Mode);
+                    simulate.Checked = false;
+                    Assert.Equal(OperationMode.Real, c.Device.Mode);
                 }
             });
         }
