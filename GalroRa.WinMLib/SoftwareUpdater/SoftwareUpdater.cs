@@ -178,7 +178,7 @@ namespace GalroRa.WinMLib.SoftwareUpdater
                         File.Delete(PathToSetupFile);
                     }
 
-                    string Url = "http://" + _SoftwareInfo.SetupFileUrl;
+                    string Url = "https://" + _SoftwareInfo.SetupFileUrl;
                     wc = new WebClientTO(10000)
                     {
                         CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore)

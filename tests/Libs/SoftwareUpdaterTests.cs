@@ -1,7 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using GalroRa.WinMLib.SoftwareUpdater;
@@ -9,12 +11,14 @@ using Xunit;
 
 namespace ElsaviaCom.Tests.Libs
 {
-    /// <summary>SoftwareUpdater against a small web server on 127.0.0.1.</summary>
+    /// <summary>SoftwareUpdater against a small HTTPS server on 127.0.0.1, with a certificate made by openssl that this test alone trusts.</summary>
     public class SoftwareUpdaterTests : IDisposable
     {
         private readonly HttpListener _http = new HttpListener();
         private readonly string _host;
         private readonly byte[] _setup = new byte[200000];
+        // Mono's HttpListener takes the certificate of an https port from these files
+        private readonly string _cer, _pvk;
 
         public SoftwareUpdaterTests()
         {
@@ -24,7 +28,18 @@ namespace ElsaviaCom.Tests.Libs
             l.Stop();
             _host = "127.0.0.1:" + port;
             new Random(5).NextBytes(_setup);
-            _http.Prefixes.Add("http://" + _host + "/");
+            string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
+            Directory.CreateDirectory(dir);
+            _cer = Path.Combine(dir, port + ".cer");
+            _pvk = Path.Combine(dir, port + ".pvk");
+            string key = Path.Combine(dir, port + ".pem");
+            OpenSsl("req -x509 -newkey rsa:2048 -nodes -days 1 -subj /CN=127.0.0.1 -addext subjectAltName=IP:127.0.0.1 -keyout " + key + " -outform DER -out " + _cer);
+            OpenSsl("rsa -in " + key + " -outform PVK -pvk-none -out " + _pvk);
+            File.Delete(key);
+            string thumbprint = new X509Certificate2(_cer).GetCertHashString();
+            ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) =>
+                errors == System.Net.Security.SslPolicyErrors.None || cert.GetCertHashString() == thumbprint;
+            _http.Prefixes.Add("https://" + _host + "/");
             _http.Start();
             new Thread(Serve) { IsBackground = true }.Start();
         }
@@ -54,10 +69,23 @@ namespace ElsaviaCom.Tests.Libs
             }
         }
 
+        private static void OpenSsl(string args)
+        {
+            using (var p = Process.Start(new ProcessStartInfo("openssl", args) { UseShellExecute = false, RedirectStandardError = true }))
+            {
+                p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                Assert.Equal(0, p.ExitCode);
+            }
+        }
+
         public void Dispose()
         {
             _http.Stop();
             _http.Close();
+            ServicePointManager.ServerCertificateValidationCallback = null;
+            File.Delete(_cer);
+            File.Delete(_pvk);
         }
 
         private static SoftwareInfo Check(SoftwareUpdater updater)
@@ -73,18 +101,18 @@ namespace ElsaviaCom.Tests.Libs
         [Fact]
         public void CheckForUpdateReadsXmlAndJson()
         {
-            var xml = Check(new SoftwareUpdater("ElsaviaComTest", "http://" + _host + "/info.xml"));
+            var xml = Check(new SoftwareUpdater("ElsaviaComTest", "https://" + _host + "/info.xml"));
             Assert.Equal("2.1.0", xml.Version);
             Assert.Equal("2024-05-01", xml.ReleaseDate);
             Assert.Equal(_host + "/setup.exe", xml.SetupFileUrl);
             Assert.Equal(new[] { "Fix A", "Fix B" }, xml.ChangesList);
 
-            var json = Check(new SoftwareUpdater("ElsaviaComTest", "http://" + _host + "/info.json"));
+            var json = Check(new SoftwareUpdater("ElsaviaComTest", "https://" + _host + "/info.json"));
             Assert.Equal("ELSAVIA-COM", json.Id);
             Assert.Equal("2.2.0", json.Version);
             Assert.Equal(new[] { "Version:2.2.0", "New C" }, json.ChangesList);
 
-            var missing = new SoftwareUpdater("ElsaviaComTest", "http://" + _host + "/none.xml");
+            var missing = new SoftwareUpdater("ElsaviaComTest", "https://" + _host + "/none.xml");
             SoftwareInfo failed = null;
             var done = new ManualResetEventSlim();
             missing.BeginCheckForUpdate((i, d) => { failed = i; done.Set(); }, null);
@@ -96,7 +124,7 @@ namespace ElsaviaCom.Tests.Libs
         public void DownloadingSavesTheSetupFile()
         {
             string folder = "ElsaviaComTest" + Guid.NewGuid().ToString("N");
-            var updater = new SoftwareUpdater(folder, "http://" + _host + "/info.xml");
+            var updater = new SoftwareUpdater(folder, "https://" + _host + "/info.xml");
             Check(updater);
             UpdatePackageInfo package = null;
             var done = new ManualResetEventSlim();
